@@ -1,0 +1,323 @@
+using DesktopApp.Install.CA.Common.Enums;
+using DesktopApp.Install.CA.Common.Extensions;
+using DesktopApp.Install.CA.Common.Helpers;
+using DesktopApp.Install.CA.Common.Structs;
+using DesktopApp.Install.CA.Common.Entities;
+using DesktopApp.Install.CA.Common.Entities.AppsettingsInstallJsonEntities;
+using DesktopApp.Install.CA.Common.Entities.AppsettingsJsonEntities;
+using Newtonsoft.Json;
+using System;
+using System.IO;
+using System.Text;
+
+namespace DesktopApp.Install.CA.InstallationCheck
+{
+    /// <summary>
+    /// Runs the installation checks and holds what they compare against. Call Init before any check
+    /// method, since the checks read the settings and file lists that Init fills in.
+    /// </summary>
+    public class InstallationChecker
+    {
+        /// <summary>
+        /// The four cloud values are the expected settings that the appsettings.json checks compare
+        /// against. They are stored as given, with no validation.
+        /// </summary>
+        public InstallationChecker(string cloudApiClientUrl, string cloudApiClientPageSizeCloudApi, string cloudNotificationClientCloudApiUrl, string cloudNotificationClientEventHubUrl)
+        {
+            Installation = new InstallationInfo
+            {
+                CloudApiClientUrl = cloudApiClientUrl,
+                CloudApiClientPageSizeCloudApi = cloudApiClientPageSizeCloudApi,
+                CloudNotificationClientCloudApiUrl = cloudNotificationClientCloudApiUrl,
+                CloudNotificationClientEventHubUrl = cloudNotificationClientEventHubUrl
+            };
+        }
+
+        public InstallationInfo Installation { get; set; }
+
+        public AppsettingsInstallJson ClientAppSettingsInstall { get; set; }
+        public AppsettingsInstallJson TrayCenterAppAppSettingsInstall { get; set; }
+        public AppsettingsInstallJson ServerAppSettingsInstall { get; set; }
+
+        public AppsettingsJson ClientAppSettings { get; set; }
+        public AppsettingsJson NotificationAppSettings { get; set; }
+        public AppsettingsJson ServerAppSettings { get; set; }
+
+        /// <summary>
+        /// Reads installed versions, server settings and the service account from the registry. It
+        /// then loads only the JSON files that the installation type includes. Properties for
+        /// components not installed stay null.
+        /// </summary>
+        public void Init(TypeOfInstallationEnum typeOfInstallation, InstallationProcessEnum installationProcess, string datariosVersion, string user, string path)
+        {
+            Installation.TypeOfInstallation = typeOfInstallation;
+            Installation.InstallationProcess = installationProcess;
+            Installation.DatariosVersion = datariosVersion;
+            Installation.User = user;
+            Installation.AppDir = path;
+            // HKCU holds the per-user client and notification versions. Run under another account,
+            // these reads see that account's hive.
+            Installation.ClientVersion = GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetValueFromRegistry.ps1", new string[] { "Path", "HKCU:\\SOFTWARE\\RensaRex\\DatariosClient", "ValueName", "Version" });
+            Installation.NotificationVersion = GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetValueFromRegistry.ps1", new string[] { "Path", "HKCU:\\SOFTWARE\\RensaRex\\DatariosNotification", "ValueName", "Version" });
+            // Service and server values are read from WOW6432Node, the 32-bit view of HKLM.
+            Installation.ServiceVersion = GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetValueFromRegistry.ps1", new string[] { "Path", "HKLM:\\SOFTWARE\\WOW6432Node\\RensaRex\\DatariosService", "ValueName", "Version" });
+            Installation.PortServer = GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetValueFromRegistry.ps1", new string[] { "Path", "HKLM:\\SOFTWARE\\WOW6432Node\\RensaRex\\Datarios", "ValueName", "PortServer" });
+            Installation.IpServer = GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetValueFromRegistry.ps1", new string[] { "Path", "HKLM:\\SOFTWARE\\WOW6432Node\\RensaRex\\Datarios", "ValueName", "IpServer" });
+            Installation.SharedFolderPath = GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetValueFromRegistry.ps1", new string[] { "Path", "HKLM:\\SOFTWARE\\WOW6432Node\\RensaRex\\Datarios", "ValueName", "UncDatariosClientAppDataPath" });
+            Installation.SharedFolderIsShared = GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetValueFromRegistry.ps1", new string[] { "Path", "HKLM:\\SOFTWARE\\WOW6432Node\\RensaRex\\Datarios", "ValueName", "UncDatariosClientAppDataPathIsShared" });
+            Installation.UncDatariosAppDataPath = GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetValueFromRegistry.ps1", new string[] { "Path", "HKLM:\\SOFTWARE\\WOW6432Node\\RensaRex\\Datarios", "ValueName", "UncDatariosAppDataPath" });
+            // This name must match the service queried in the next line, which passes it as a
+            // literal.
+            Installation.ServiceName = "DatariosMaster";
+            Installation.ServiceLoggedOnAsUser = GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetServiceLogOnAs.ps1", new string[] { "Service", "DatariosMaster", "Computer", Environment.MachineName });
+            // A fresh builder on every Init, so a repeated Init drops earlier error text.
+            Installation.ErrorText = new StringBuilder();
+            // A null AppDir is passed to the script as an empty string. The later path joins below
+            // still use AppDir as it is.
+            Installation.DatariosExeFiles = Installation.DatariosExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetExeFilesInDirectory.ps1", new string[] { "Path", Installation.AppDir ?? string.Empty }), Installation.AppDir);
+
+            // AppDir is joined to subfolder names with no separator, so it must end with a
+            // backslash, as in "C:\\App\\" + "DatariosClient".
+            switch (Installation.TypeOfInstallation)
+            {
+                // The client appsettings.json is read twice in this case. The second read (line
+                // 70) replaces the first. ServerAppSettings and ServerAppSettingsInstall stay null
+                // here.
+                case var newVersionInstall when newVersionInstall == TypeOfInstallationEnum.NewVersionInstall:
+                    ClientAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + "DatariosClient\\appsettings.install.json");
+                    TrayCenterAppAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + "DatariosNotification\\appsettings.install.json");
+                    ClientAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + "DatariosClient\\appsettings.json");
+                    Installation.ClientExeFiles = Installation.ClientExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetExeFilesInDirectory.ps1", new string[] { "Path", Installation.AppDir + "DatariosClient" }), Installation.AppDir + "DatariosClient");
+                    Installation.NotificationExeFiles = Installation.NotificationExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetExeFilesInDirectory.ps1", new string[] { "Path", Installation.AppDir + "DatariosNotification" }), Installation.AppDir + "DatariosNotification");
+                    ClientAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + "DatariosClient\\appsettings.json");
+                    NotificationAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + "DatariosNotification\\appsettings.json");
+                    break;
+                // Only service files are loaded here. Client and notification properties stay
+                // null, so their checks fail through the catch blocks.
+                case var serverInstall when serverInstall == TypeOfInstallationEnum.ServerInstall:
+                    ServerAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + "DatariosService\\appsettings.install.json");
+                    Installation.ServiceExeFiles = Installation.ServiceExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetExeFilesInDirectory.ps1", new string[] { "Path", Installation.AppDir + "DatariosService" }), Installation.AppDir + "DatariosService");
+                    ServerAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + "DatariosService\\appsettings.json");
+
+                    break;
+                case var allInstall when allInstall == TypeOfInstallationEnum.FullInstall || allInstall == TypeOfInstallationEnum.LocalInstall:
+
+                    ClientAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + "DatariosClient\\appsettings.install.json");
+                    TrayCenterAppAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + "DatariosNotification\\appsettings.install.json");
+                    ServerAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + "DatariosService\\appsettings.install.json");
+                    ClientAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + "DatariosClient\\appsettings.json");
+                    NotificationAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + "DatariosNotification\\appsettings.json");
+                    ServerAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + "DatariosService\\appsettings.json");
+                    Installation.ClientExeFiles = Installation.ClientExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetExeFilesInDirectory.ps1", new string[] { "Path", Installation.AppDir + "DatariosClient" }), Installation.AppDir + "DatariosClient");
+                    Installation.NotificationExeFiles = Installation.NotificationExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetExeFilesInDirectory.ps1", new string[] { "Path", Installation.AppDir + "DatariosNotification" }), Installation.AppDir + "DatariosNotification");
+                    Installation.ServiceExeFiles = Installation.ServiceExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetExeFilesInDirectory.ps1", new string[] { "Path", Installation.AppDir + "DatariosService" }), Installation.AppDir + "DatariosService");
+                    break;
+                // Any other installation type is rejected before a check can run on an unloaded
+                // state.
+                default:
+                    throw new ArgumentException();
+            }
+        }
+
+        /// <summary>
+        /// Unlike the other checks this has no try/catch, so an exception from the helper reaches
+        /// the caller.
+        /// </summary>
+        public OperationResult CompareVersions()
+        {
+            return new OperationResult(VersionsCheckHelper.CompareVersionsDecision(Installation, out string errorText), errorText);
+        }
+
+        public OperationResult ServiceCheck()
+        {
+            // Each check turns an exception, including one caused by a null settings object, into
+            // a failed result whose text is the full exception.
+            try
+            {
+                return new OperationResult(ServiceHelper.ServiceIsCorrect(Installation.ServiceName, Installation.User, out string errorText), errorText);
+            }
+            catch (Exception ex)
+            {
+                return new OperationResult(false, ex.ToString());
+            }
+        }
+
+        public OperationResult ClientAppSettingsInstallJsonCheck()
+        {
+            try
+            {
+                return new OperationResult(JsonComparisonHelper.ServerClientJsonCompare(ClientAppSettingsInstall, Installation.PortServer, Installation.IpServer, Installation.SharedFolderPath, Installation.SharedFolderIsShared, out string errorText),errorText);
+            }
+            catch (Exception ex)
+            {
+                return new OperationResult(false, ex.ToString());
+            }
+        }
+
+        public OperationResult ServiceAppSettingsInstallJsonCheck()
+        {
+            try
+            {
+                return new OperationResult(JsonComparisonHelper.ServerAppJsonCompare(ServerAppSettingsInstall, Installation.PortServer, Installation.UncDatariosAppDataPath, out string errorText), errorText);
+            }
+            catch (Exception ex)
+            {
+                return new OperationResult(false, ex.ToString());
+            }
+        }
+
+        public OperationResult TrayCenterAppAppSettingsInstallJsonCheck()
+        {
+            try
+            {
+                return new OperationResult(JsonComparisonHelper.TrayCenterAppJsonCompare(TrayCenterAppAppSettingsInstall, Installation.PortServer, Installation.IpServer, out string errorText), errorText);
+            }
+            catch (Exception ex)
+            {
+                return new OperationResult(false, ex.ToString());
+            }
+        }
+
+        public OperationResult ClientAppsetingsJsonCheck()
+        {
+            try
+            {
+                return new OperationResult(JsonComparisonHelper.AppsettingsCompare(ClientAppSettings, Installation.CloudApiClientUrl, Installation.CloudApiClientPageSizeCloudApi, Installation.CloudNotificationClientCloudApiUrl, Installation.CloudNotificationClientEventHubUrl, out string errorText), errorText);
+            }
+            catch (Exception ex)
+            {
+                return new OperationResult(false, ex.ToString());
+            }
+        }
+
+        public OperationResult NotificationAppsettingsJsonCheck()
+        {
+            try
+            {
+                return new OperationResult(JsonComparisonHelper.AppsettingsCompare(NotificationAppSettings, Installation.CloudApiClientUrl, Installation.CloudApiClientPageSizeCloudApi, Installation.CloudNotificationClientCloudApiUrl, Installation.CloudNotificationClientEventHubUrl, out string errorText), errorText);
+            }
+            catch (Exception ex)
+            {
+                return new OperationResult(false, ex.ToString());
+            }
+        }
+
+        public OperationResult ServiceAppsettingsJsonCheck()
+        {
+            try
+            {
+                return new OperationResult(JsonComparisonHelper.AppsettingsCompare(ServerAppSettings, Installation.CloudApiClientUrl, Installation.CloudApiClientPageSizeCloudApi, Installation.CloudNotificationClientCloudApiUrl, Installation.CloudNotificationClientEventHubUrl, out string errorText), errorText);
+            }
+            catch (Exception ex)
+            {
+                return new OperationResult(false, ex.ToString());
+            }
+        }
+
+        public OperationResult UpdateIniFileCheck()
+        {
+            try
+            {
+                return new OperationResult(UpdateIniFileHelper.ValidateIni(Installation.AppDir, Installation.DatariosVersion, out string errorText),errorText);
+            }
+            catch (Exception ex)
+            {
+                return new OperationResult(false, ex.ToString());
+            }
+        }
+
+        /// <summary>
+        /// Checks the exe files found directly in AppDir, as collected by Init.
+        /// </summary>
+        public OperationResult MainDirExeSignedFilesCheck()
+        {
+            try
+            {
+                if (ExeFilesSignatureHelper.SignatureOfExesInDirectoryCheck(Installation.DatariosExeFiles, out string errorText))
+                    return new OperationResult(true, string.Empty);
+
+                return new OperationResult(false, errorText.ToString());
+            }
+            catch (Exception ex)
+            {
+                return new OperationResult(false, ex.ToString());
+            }
+        }
+
+        public OperationResult ClientExeSignedFilesCheck()
+        {
+            try
+            {
+                if (ExeFilesSignatureHelper.SignatureOfExesInDirectoryCheck(Installation.ClientExeFiles, out string errorText))
+                    return new OperationResult(true, string.Empty);
+
+                return new OperationResult(false, errorText.ToString());
+            }
+            catch (Exception ex)
+            {
+                return new OperationResult(false, ex.ToString());
+            }
+        }
+
+        public OperationResult NotificationExeSignedFilesCheck()
+        {
+            try
+            {
+                if (ExeFilesSignatureHelper.SignatureOfExesInDirectoryCheck(Installation.NotificationExeFiles, out string errorText))
+                    return new OperationResult(true, string.Empty);
+
+                return new OperationResult(false, errorText.ToString());
+
+            }
+            catch (Exception ex)
+            {
+                return new OperationResult(false, ex.ToString());
+            }
+        }
+
+        public OperationResult ServiceExeSignedFilesCheck()
+        {
+            try
+            {
+                if (ExeFilesSignatureHelper.SignatureOfExesInDirectoryCheck(Installation.ServiceExeFiles, out string errorText))
+                    return new OperationResult(true, string.Empty);
+
+                return new OperationResult(false, errorText.ToString());
+
+            }
+            catch (Exception ex)
+            {
+                return new OperationResult(false, ex.ToString());
+            }
+        }
+
+        /// <summary>
+        /// Reads a file as UTF-8 and deserializes it into T. A missing or malformed file throws out
+        /// of Init, so one bad component file stops all later loading.
+        /// </summary>
+        private T IniComponent<T>(string path)
+        {
+            try
+            {
+                // Registering the code-pages provider again on each call has no further effect
+                // after the first time.
+                Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+
+                string json = string.Empty;
+                using (StreamReader sr = new StreamReader(path, Encoding.UTF8))
+                {
+                    json = sr.ReadToEnd();
+                }
+
+                // JSON text of "null" yields a null object here, and the matching check then
+                // fails.
+                return JsonConvert.DeserializeObject<T>(json);
+            }
+            catch (Exception ex)
+            {
+                // "throw ex" resets the stack trace to this method.
+                throw ex;
+            }
+        }
+    }
+}

@@ -1,0 +1,142 @@
+using DesktopApp.Install.CA.Common.Helpers;
+using DesktopApp.Install.CA.Common.Resources;
+using Microsoft.Deployment.WindowsInstaller;
+using Microsoft.WindowsAPICodePack.Dialogs;
+using System.ComponentModel;
+using System.IO;
+using System.Threading;
+using System.Windows;
+
+namespace DesktopApp.Install.CA.CustomActionProvider.Features
+{
+    /// <summary>
+    /// Třída pro výběr a kontrolu složky.
+    /// </summary>
+    public class ChangeFolder
+    {
+        /// <summary>
+        /// Vybraná cesta.
+        /// </summary>
+        private static string path = string.Empty;
+
+        /// <summary>
+        /// Původní cesta.
+        /// </summary>
+        private static string originalPath = string.Empty;
+
+        /// <summary>
+        /// Příznak, zda budu změnu k původní složce.
+        /// </summary>
+        private static bool change = false;
+
+        /// <summary>
+        /// Metoda informující uživatele o změně a poté otevírá dialog
+        /// pro výběr nové složky.
+        /// </summary>
+        /// <param name="session">Session aktuální instalace</param>
+        /// <returns>Úspěšnost operace</returns>
+        internal static ActionResult Ask(Session session)
+        {
+            // The selected path and the original path are passed to the dialog threads through
+            // static fields.
+            path = session["DATARIOS_SERVICE_DATA_FOLDER"];
+            originalPath = session["ORIGINAL_DATARIOS_SERVICE_DATA_FOLDER"];
+
+            // If the folder still equals the original, the user is first asked whether to change
+            // it. Otherwise the folder picker opens directly.
+            if (path == originalPath)
+            {
+                _ = DialogOpenerHelper.StartDialogAsync(new Thread(OpenQuestionDialog));
+            }
+            else
+            {
+                _ = DialogOpenerHelper.StartDialogAsync(new Thread(SelectFolder));
+            }
+
+            // change and path are updated only by the dialog threads. This line reads them
+            // straight after those threads start, so the value depends on whether the dialog has
+            // already finished.
+            if (change)
+            {
+                session["DATARIOS_SERVICE_DATA_FOLDER"] = path;
+            }
+
+            return ActionResult.Success;
+        }
+
+        /// <summary>
+        /// Otevře dialog, který informují o změně složky, 
+        /// kvůli pozměnění doporučené složky.
+        /// </summary>
+        private static void OpenQuestionDialog()
+        {
+            try
+            {
+                string title = DatabaseMigrationResources.ChangingFolder;
+                _ = DevExpress.Xpf.Core.ThemedMessageBox.Show(
+                    $"{DatabaseMigrationResources.ChangeFolderWarning}" +
+                    $"\n{DatabaseMigrationResources.ChangeFolderQuestion}",
+                    buttons: new System.Collections.Generic.List<DevExpress.Mvvm.UICommand>() {
+                        new DevExpress.Mvvm.UICommand
+                        {
+                            Id = DevExpress.Mvvm.MessageResult.Yes,
+                            Caption = DatabaseMigrationResources.Yes,
+                            IsCancel = false,
+                            IsDefault = false,
+                            Command = new DevExpress.Mvvm.DelegateCommand<CancelEventArgs>((c) =>
+                            {
+                                // Choosing Yes opens the folder picker from inside the message box
+                                // command, on the same thread.
+                                SelectFolder();
+                            })
+                        },
+                        new DevExpress.Mvvm.UICommand
+                        {
+                            Id = DevExpress.Mvvm.MessageResult.No,
+                            Caption = DatabaseMigrationResources.No,
+                            IsCancel = true,
+                            IsDefault = true,
+                            Command = new DevExpress.Mvvm.DelegateCommand<CancelEventArgs>((c) =>
+                            {
+                                // No keeps the current folder by clearing the change flag.
+                                change = false;
+                            })
+                        }
+                    },
+                    caption: title,
+                    image: MessageBoxImage.Exclamation);
+            }
+            catch(System.Exception e)
+            {
+                using (StreamWriter writer =
+                        File.AppendText(@"C:\temp\DatariosError.txt"))
+                {
+                    writer.WriteLine(e);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Metoda, která otevře "průzkumník dat" sloužící
+        /// k výběru složky.
+        /// </summary>
+        private static async void SelectFolder()
+        {
+            // The picker starts in the current path. The selected folder is returned without a
+            // trailing backslash, unlike the normalised session value.
+            using (CommonOpenFileDialog dlg = new CommonOpenFileDialog
+            {
+                InitialDirectory = path,
+                IsFolderPicker = true
+            })
+            {
+                // Cancelling the picker leaves both path and change unchanged.
+                if (dlg.ShowDialog() == CommonFileDialogResult.Ok)
+                {
+                    path = dlg.FileName;
+                    change = true;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,67 @@
+using DesktopApp.Install.CA.Common.Helpers;
+using Microsoft.Deployment.WindowsInstaller;
+using System.Threading;
+
+namespace DesktopApp.Install.CA.CustomActionProvider.Features
+{
+    /// <summary>
+    /// Třída uchovávající metody pro kontrolu rozdílnosti složek
+    /// s nainstalovaným Datariosem a folderem se službou Datariosu.
+    /// </summary>
+    public class FoldersDifference
+    {
+        /// <summary>
+        /// Metoda sloužící k validaci rozdílnosti složky služby a 
+        /// složky nainstalování Datariosu.
+        /// </summary>
+        /// <param name="session">Session aktuální instalace</param>
+        /// <returns>Úspěšnost operace</returns>
+        public static ActionResult Check(Session session)
+        {
+            // The comparison is ordinal and case-sensitive, with no normalisation, so paths that
+            // differ only in case or in a trailing backslash count as different.
+            string appPath = session["APPDIR"];
+            string path = session["DATARIOS_SERVICE_DATA_FOLDER"];
+
+            string correct = string.Empty;
+
+            if (!appPath.Equals(path))
+            {
+                correct = "Yes";
+            }
+            else
+            {
+                // The warning is not awaited, so FOLDERS_ARE_DIFFERENT is set to "No" right away,
+                // whether or not the dialog has been closed.
+                _ = DialogOpenerHelper.StartDialogAsync(new Thread(WarnUser));
+                correct = "No";
+            }
+
+            // The flag is always "Yes" or "No", because both branches assign it.
+            session["FOLDERS_ARE_DIFFERENT"] = correct;
+
+            return ActionResult.Success;
+        }
+
+        /// <summary>
+        /// Vyvolání dialogu s varováním o stejnosti nebo rozdílnosti složek
+        /// a informací o nutnosti dvě různé.
+        /// </summary>
+        private static void WarnUser()
+        {
+            _ = DevExpress.Xpf.Core.ThemedMessageBox.Show(
+                $"Složka pro ukládání dat služby Datarios nesmí " +
+                $"být stejná, jako složka, do které bude Datarios nainstalován.",
+                buttons: new System.Collections.Generic.List<DevExpress.Mvvm.UICommand>() {
+                     new DevExpress.Mvvm.UICommand
+                    {
+                        Id = DevExpress.Mvvm.MessageResult.Yes,
+                        Caption = "Ok",
+                        IsCancel = false,
+                        IsDefault = true,
+                    }
+                },
+                image: System.Windows.MessageBoxImage.Hand);
+        }
+    }
+}

@@ -1,0 +1,22 @@
+namespace DesktopApp.Install.CA.Common.Structs
+{
+    /// <summary>
+    /// Settings for the client part; the shared flag is kept as a string, not a bool, so callers
+    /// must compare the text.
+    /// </summary>
+    public class ServerClientAppSettingStruct
+    {
+        public ServerClientAppSettingStruct(string port, string serverIp, string clientAppdata, string clientAppdataIsShared)
+        {
+            Port = port;
+            ServerIp = serverIp;
+            UncLandarioClientAppDataPath = clientAppdata;
+            UncLandarioClientAppDataPathIsShared = clientAppdataIsShared;
+        }
+
+        public string Port { get; set; }
+        public string ServerIp { get; set; }
+        public string UncLandarioClientAppDataPath { get; set; }
+        public string UncLandarioClientAppDataPathIsShared { get; set; }
+    }
+}
