@@ -12,7 +12,7 @@ class Program
         // strings.
         InstallationChecker installationChecker = new InstallationChecker("https://#ENVIRONMENT#.cloud.example/api/v1", "1000", "https://#ENVIRONMENT#.cloud.example/", "https://notifications.#ENVIRONMENT#.cloud.example/eventhub");
         // The path ends with a backslash because Init appends subfolder names directly.
-        installationChecker.Init(TypeOfInstallationEnum.FullInstall, InstallationProcessEnum.Update, "2.0.0.0", "installer.user@company.example", "C:\\Program Files (x86)\\RensaRex\\Datarios\\");
+        installationChecker.Init(TypeOfInstallationEnum.Typical, InstallationProcessEnum.Update, "2.0.0.0", "installer.user@company.example", "C:\\Program Files (x86)\\RensaRex\\Datarios\\");
 
         AddLog(installationChecker.ClientExeSignedFilesCheck(), ref sb, "Pokus", "OK", "NOT OK" );
         AddLog(installationChecker.ServiceAppsettingsJsonCheck(), ref sb, "Pokus", "OK", "NOT OK" );

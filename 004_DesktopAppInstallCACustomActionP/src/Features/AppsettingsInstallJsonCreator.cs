@@ -64,7 +64,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
                 AppsettingsInstallJsonRemover.TryDeleteFile(serviceInstallJson);
                 AppsettingsInstallJsonRemover.TryDeleteFile(notificationInstallJson);
 
-                // Every type except Client gets the service file, so ClientAndServer writes all
+                // Every type except Client gets the service file, so Typical writes all
                 // three files.
                 if (typeOfInstallation.ToString() != TypeOfInstallationEnum.Client.ToString())
                 {

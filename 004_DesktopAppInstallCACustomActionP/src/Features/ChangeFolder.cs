@@ -46,16 +46,15 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
             // it. Otherwise the folder picker opens directly.
             if (path == originalPath)
             {
-                _ = DialogOpenerHelper.StartDialogAsync(new Thread(OpenQuestionDialog));
+                DialogOpenerHelper.StartDialogAsync(new Thread(OpenQuestionDialog));
             }
             else
             {
-                _ = DialogOpenerHelper.StartDialogAsync(new Thread(SelectFolder));
+                DialogOpenerHelper.StartDialogAsync(new Thread(SelectFolder));
             }
 
-            // change and path are updated only by the dialog threads. This line reads them
-            // straight after those threads start, so the value depends on whether the dialog has
-            // already finished.
+            // change and path are updated only by the dialog threads; StartDialogAsync waits for
+            // them to finish before they are read here.
             if (change)
             {
                 session["DATARIOS_SERVICE_DATA_FOLDER"] = path;

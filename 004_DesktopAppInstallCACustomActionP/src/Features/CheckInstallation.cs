@@ -106,39 +106,39 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
             {
                 case TypeOfInstallationEnum.Client:
 
-                    AddLog(installation.ClientAppSettingsInstallJsonCheck(), ref output, InstallationCheckResourcesForLogging.DatariosClientAppsettingInstallJson);
-                    AddLog(installation.TrayCenterAppAppSettingsInstallJsonCheck(), ref output, InstallationCheckResourcesForLogging.DatariosNotificationAppsettingInstallJson);
+                    AddLog(installation.ClientAppSettingsInstallJsonCheck(), ref output, InstallationCheckResourcesForLogging.LandarioClientAppsettingInstallJson);
+                    AddLog(installation.TrayCenterAppAppSettingsInstallJsonCheck(), ref output, InstallationCheckResourcesForLogging.LandarioNotificationAppsettingInstallJson);
 
-                    AddLog(installation.ClientAppsetingsJsonCheck(), ref output, InstallationCheckResourcesForLogging.DatariosClientAppsettingJson);
-                    AddLog(installation.NotificationAppsettingsJsonCheck(), ref output, InstallationCheckResourcesForLogging.DatariosNotificationAppsettingJson);
+                    AddLog(installation.ClientAppsetingsJsonCheck(), ref output, InstallationCheckResourcesForLogging.LandarioClientAppsettingJson);
+                    AddLog(installation.NotificationAppsettingsJsonCheck(), ref output, InstallationCheckResourcesForLogging.LandarioNotificationAppsettingJson);
 
-                    AddLog(installation.MainDirExeSignedFilesCheck(), ref output, InstallationCheckResourcesForLogging.ExeFileSignature + " " + InstallationCheckResourcesForLogging.DatariosMainDir);
-                    AddLog(installation.ClientExeSignedFilesCheck(), ref output, InstallationCheckResourcesForLogging.ExeFileSignature + " " + InstallationCheckResourcesForLogging.DatariosClient);
-                    AddLog(installation.NotificationExeSignedFilesCheck(), ref output, InstallationCheckResourcesForLogging.ExeFileSignature + " " + InstallationCheckResourcesForLogging.DatariosNotification);
+                    AddLog(installation.MainDirExeSignedFilesCheck(), ref output, InstallationCheckResourcesForLogging.ExeFileSignature + " " + InstallationCheckResourcesForLogging.LandarioMainDir);
+                    AddLog(installation.ClientExeSignedFilesCheck(), ref output, InstallationCheckResourcesForLogging.ExeFileSignature + " " + InstallationCheckResourcesForLogging.LandarioClient);
+                    AddLog(installation.NotificationExeSignedFilesCheck(), ref output, InstallationCheckResourcesForLogging.ExeFileSignature + " " + InstallationCheckResourcesForLogging.LandarioNotification);
                     break;
                 case TypeOfInstallationEnum.Server:
-                    AddLog(installation.ServiceAppSettingsInstallJsonCheck(), ref output, InstallationCheckResourcesForLogging.DatariosServiceAppsettingInstallJson);
+                    AddLog(installation.ServiceAppSettingsInstallJsonCheck(), ref output, InstallationCheckResourcesForLogging.LandarioServiceAppsettingInstallJson);
 
-                    AddLog(installation.ServiceAppsettingsJsonCheck(), ref output, InstallationCheckResourcesForLogging.DatariosServiceAppsettingJson);
+                    AddLog(installation.ServiceAppsettingsJsonCheck(), ref output, InstallationCheckResourcesForLogging.LandarioServiceAppsettingJson);
 
-                    AddLog(installation.MainDirExeSignedFilesCheck(), ref output, InstallationCheckResourcesForLogging.ExeFileSignature + " " + InstallationCheckResourcesForLogging.DatariosMainDir);
-                    AddLog(installation.ServiceExeSignedFilesCheck(), ref output, InstallationCheckResourcesForLogging.ExeFileSignature + " " + InstallationCheckResourcesForLogging.DatariosService);
+                    AddLog(installation.MainDirExeSignedFilesCheck(), ref output, InstallationCheckResourcesForLogging.ExeFileSignature + " " + InstallationCheckResourcesForLogging.LandarioMainDir);
+                    AddLog(installation.ServiceExeSignedFilesCheck(), ref output, InstallationCheckResourcesForLogging.ExeFileSignature + " " + InstallationCheckResourcesForLogging.LandarioService);
                     break;
-                case TypeOfInstallationEnum.ClientAndServer:
-                // ClientAndServerAsSo gets the same checks as ClientAndServer.
-                case TypeOfInstallationEnum.ClientAndServerAsSo:
-                    AddLog(installation.ClientAppSettingsInstallJsonCheck(), ref output, InstallationCheckResourcesForLogging.DatariosClientAppsettingInstallJson);
-                    AddLog(installation.TrayCenterAppAppSettingsInstallJsonCheck(), ref output, InstallationCheckResourcesForLogging.DatariosNotificationAppsettingInstallJson);
-                    AddLog(installation.ServiceAppSettingsInstallJsonCheck(), ref output, InstallationCheckResourcesForLogging.DatariosServiceAppsettingInstallJson);
+                case TypeOfInstallationEnum.Typical:
+                // Hybrid gets the same checks as Typical.
+                case TypeOfInstallationEnum.Hybrid:
+                    AddLog(installation.ClientAppSettingsInstallJsonCheck(), ref output, InstallationCheckResourcesForLogging.LandarioClientAppsettingInstallJson);
+                    AddLog(installation.TrayCenterAppAppSettingsInstallJsonCheck(), ref output, InstallationCheckResourcesForLogging.LandarioNotificationAppsettingInstallJson);
+                    AddLog(installation.ServiceAppSettingsInstallJsonCheck(), ref output, InstallationCheckResourcesForLogging.LandarioServiceAppsettingInstallJson);
 
-                    AddLog(installation.ClientAppsetingsJsonCheck(), ref output, InstallationCheckResourcesForLogging.DatariosClientAppsettingJson);
-                    AddLog(installation.NotificationAppsettingsJsonCheck(), ref output, InstallationCheckResourcesForLogging.DatariosNotificationAppsettingJson);
-                    AddLog(installation.ServiceAppsettingsJsonCheck(), ref output, InstallationCheckResourcesForLogging.DatariosServiceAppsettingJson);
+                    AddLog(installation.ClientAppsetingsJsonCheck(), ref output, InstallationCheckResourcesForLogging.LandarioClientAppsettingJson);
+                    AddLog(installation.NotificationAppsettingsJsonCheck(), ref output, InstallationCheckResourcesForLogging.LandarioNotificationAppsettingJson);
+                    AddLog(installation.ServiceAppsettingsJsonCheck(), ref output, InstallationCheckResourcesForLogging.LandarioServiceAppsettingJson);
 
-                    AddLog(installation.MainDirExeSignedFilesCheck(), ref output, InstallationCheckResourcesForLogging.ExeFileSignature + " " + InstallationCheckResourcesForLogging.DatariosMainDir);
-                    AddLog(installation.ClientExeSignedFilesCheck(), ref output, InstallationCheckResourcesForLogging.ExeFileSignature + " " + InstallationCheckResourcesForLogging.DatariosClient);
-                    AddLog(installation.NotificationExeSignedFilesCheck(), ref output, InstallationCheckResourcesForLogging.ExeFileSignature + " " + InstallationCheckResourcesForLogging.DatariosNotification);
-                    AddLog(installation.ServiceExeSignedFilesCheck(), ref output, InstallationCheckResourcesForLogging.ExeFileSignature + " " + InstallationCheckResourcesForLogging.DatariosService);
+                    AddLog(installation.MainDirExeSignedFilesCheck(), ref output, InstallationCheckResourcesForLogging.ExeFileSignature + " " + InstallationCheckResourcesForLogging.LandarioMainDir);
+                    AddLog(installation.ClientExeSignedFilesCheck(), ref output, InstallationCheckResourcesForLogging.ExeFileSignature + " " + InstallationCheckResourcesForLogging.LandarioClient);
+                    AddLog(installation.NotificationExeSignedFilesCheck(), ref output, InstallationCheckResourcesForLogging.ExeFileSignature + " " + InstallationCheckResourcesForLogging.LandarioNotification);
+                    AddLog(installation.ServiceExeSignedFilesCheck(), ref output, InstallationCheckResourcesForLogging.ExeFileSignature + " " + InstallationCheckResourcesForLogging.LandarioService);
                     break;
             }
 
@@ -215,7 +215,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
             sb.AppendLine(InstallationCheckResourcesForLogging.InstallationParametresBottom);
             sb.AppendLine(InstallationCheckResourcesForLogging.InstallationProcess + " " + EnumHelper<InstallationProcessEnum>.GetDisplayValue(installation.Installation.InstallationProcess));
             sb.AppendLine(InstallationCheckResourcesForLogging.TypeOfInstallationText + " " + EnumHelper<TypeOfInstallationEnum>.GetDisplayValue(installation.Installation.TypeOfInstallation));
-            sb.AppendLine(InstallationCheckResourcesForLogging.DatariosVersion + " " + installation.Installation.DatariosVersion);
+            sb.AppendLine(InstallationCheckResourcesForLogging.LandarioVersion + " " + installation.Installation.DatariosVersion);
             sb.AppendLine(InstallationCheckResourcesForLogging.AppDir + " " + installation.Installation.AppDir);
             // Which settings blocks the header shows follows the type: the shared folder and the
             // client and tray blocks for all but Server, the service user and server block for all
@@ -227,7 +227,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
             if (!installation.Installation.TypeOfInstallation.Equals(TypeOfInstallationEnum.Client))
             {
                 sb.AppendLine(InstallationCheckResourcesForLogging.ServiceUser + " " + installation.Installation.User);
-                sb.AppendLine(InstallationCheckResourcesForLogging.UncDatariosAppData + " " + installation.Installation.UncDatariosAppDataPath);
+                sb.AppendLine(InstallationCheckResourcesForLogging.UncLandarioAppData + " " + installation.Installation.UncDatariosAppDataPath);
             }
             sb.AppendLine(InstallationCheckResourcesForLogging.IPServer + " " + installation.Installation.IpServer);
             sb.AppendLine(InstallationCheckResourcesForLogging.PortServer + " " + installation.Installation.PortServer);
@@ -240,7 +240,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
                 sb.AppendLine(InstallationCheckResourcesForLogging.ServiceAppsettingBottom);
                 sb.AppendLine(InstallationCheckResourcesForLogging.IPServer + " " + installation.ServerAppSettingsInstall.Server.Ip);
                 sb.AppendLine(InstallationCheckResourcesForLogging.PortServer + " " + installation.ServerAppSettingsInstall.Server.Port);
-                sb.AppendLine(InstallationCheckResourcesForLogging.UncDatariosAppDataPath + " " + installation.ServerAppSettingsInstall.Server.UncDatariosAppDataPath);
+                sb.AppendLine(InstallationCheckResourcesForLogging.UncLandarioAppDataPath + " " + installation.ServerAppSettingsInstall.Server.UncDatariosAppDataPath);
                 sb.AppendLine();
             }
             if (!installation.Installation.TypeOfInstallation.Equals(TypeOfInstallationEnum.Server))

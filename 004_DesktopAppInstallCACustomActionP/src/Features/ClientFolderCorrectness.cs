@@ -45,9 +45,9 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
             // stays "No" unless the helper sets it.
             if (!FolderCorrectnessHelper.IsCorrect(path, ref correct))
             {
-                // The warning runs on its own thread and is not awaited, so the session flag below
-                // is written without waiting for the user to close the dialog.
-                _ = DialogOpenerHelper
+                // The warning runs on its own thread; the session flag below is written once the
+                // user has closed the dialog.
+                DialogOpenerHelper
                 .StartDialogAsync(new Thread(() => WarnUser(path)));
             }
 

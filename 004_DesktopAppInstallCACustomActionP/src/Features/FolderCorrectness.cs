@@ -36,7 +36,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
             // correct starts as "No" and changes only if the helper sets it through ref.
             if (!FolderCorrectnessHelper.IsCorrect(path, ref correct))
             {
-                _ = DialogOpenerHelper
+                DialogOpenerHelper
                 .StartDialogAsync(new Thread(() => WarnUser(path)));
             }
             session["SERVICE_DATA_FOLDER_CORRECTION"] = correct;

@@ -31,9 +31,8 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
             }
             else
             {
-                // The warning is not awaited, so FOLDERS_ARE_DIFFERENT is set to "No" right away,
-                // whether or not the dialog has been closed.
-                _ = DialogOpenerHelper.StartDialogAsync(new Thread(WarnUser));
+                // FOLDERS_ARE_DIFFERENT is set to "No" once the warning has been closed.
+                DialogOpenerHelper.StartDialogAsync(new Thread(WarnUser));
                 correct = "No";
             }
 

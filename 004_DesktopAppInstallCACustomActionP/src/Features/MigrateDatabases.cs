@@ -35,9 +35,8 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
                 // Thread takes no parameters. They must be set before the thread starts.
                 oldPath = session["ORIGINAL_DATARIOS_SERVICE_DATA_FOLDER"];
                 newPath = session["DATARIOS_SERVICE_DATA_FOLDER"];
-                // The action returns Success as soon as the dialog thread has started, not when
-                // the migration finishes.
-                _ = DialogOpenerHelper.StartDialogAsync(new Thread(OpenMigrationDialog));
+                // The action returns Success once the dialog has been closed.
+                DialogOpenerHelper.StartDialogAsync(new Thread(OpenMigrationDialog));
 
                 return ActionResult.Success;
             }

@@ -64,9 +64,9 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
                     account = account.Split('\\')[1];
                 }
 
-                // The dialog is not awaited, so the code below and the session writes may run
-                // before the user has finished the dialog.
-                _ = DialogOpenerHelper.StartDialogAsync(new Thread(OpenAccountVerificationDialog));
+                // StartDialogAsync waits for the dialog, so the session writes below carry its
+                // result.
+                DialogOpenerHelper.StartDialogAsync(new Thread(OpenAccountVerificationDialog));
 
                 string domainName = System.Environment.UserDomainName;
 

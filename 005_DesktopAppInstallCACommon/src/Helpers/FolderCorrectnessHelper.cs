@@ -18,7 +18,7 @@ namespace DesktopApp.Install.CA.Common.Helpers
         /// Checks whether a file can be created in path and answers "Yes" or "No". Missing folders
         /// are created for the test and removed again afterwards.
         /// </summary>
-        public static bool IsCorrect(string path, out string answer)
+        public static bool IsCorrect(string path, ref string answer)
         {
             // The static state must be reset here, or leftovers from the previous call would make
             // the cleanup delete the wrong folder.

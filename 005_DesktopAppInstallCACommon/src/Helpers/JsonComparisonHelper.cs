@@ -28,13 +28,13 @@ namespace DesktopApp.Install.CA.Common.Helpers
 
                 // The folder's existence is tested only when the path matches, so a wrong path
                 // yields a single message.
-                if (!appsettings.Server.UncLandarioAppDataPath.Equals(uncLandarioAppDataPath))
+                if (!appsettings.Server.UncDatariosAppDataPath.Equals(uncLandarioAppDataPath))
                 {
                     stringBuilder.AppendLine(InstallationCheckResources.UncLandarioAppDataIsWrong + "\n" +
                                              InstallationCheckResources.ExpectedThirdPersonItGramar + " " + InstallationCheckResources.Placement + ": " + uncLandarioAppDataPath + "\n" +
-                                             InstallationCheckResources.SetThirdPersonItGramar + " " + InstallationCheckResources.Placement+": "+ appsettings.Server.UncLandarioAppDataPath);
+                                             InstallationCheckResources.SetThirdPersonItGramar + " " + InstallationCheckResources.Placement+": "+ appsettings.Server.UncDatariosAppDataPath);
                 }
-                else if (!new DirectoryInfo(appsettings.Server.UncLandarioAppDataPath).Exists)
+                else if (!new DirectoryInfo(appsettings.Server.UncDatariosAppDataPath).Exists)
                 {
                     stringBuilder.AppendLine(InstallationCheckResources.UncLandarioAppDataDoesNotExist ?? "");
                 }
@@ -73,15 +73,15 @@ namespace DesktopApp.Install.CA.Common.Helpers
                     stringBuilder.AppendLine(InstallationCheckResources.ExpectedThirdPersonGramar + " " + InstallationCheckResources.IP + ": " + serverIp + " " +
                                              InstallationCheckResources.SetThirdPersonGramar + " " + InstallationCheckResources.IP+": "+ appsettings.ServerClient.ServerIp);
                 }
-                if (!appsettings.ServerClient.UncLandarioClientAppDataPath.Equals(sharedFolder))
+                if (!appsettings.ServerClient.UncDatariosClientAppDataPath.Equals(sharedFolder))
                 {
                     stringBuilder.AppendLine(InstallationCheckResources.ServerClientUncLandarioClientAppDataPathIsWrong??"");
                     stringBuilder.AppendLine(InstallationCheckResources.ExpectedThirdPersonGramar + " " + InstallationCheckResources.Folder + ": " +sharedFolder + " " +
-                                             InstallationCheckResources.SetThirdPersonGramar + " " + InstallationCheckResources.Folder+": "+ appsettings.ServerClient.UncLandarioClientAppDataPath);
+                                             InstallationCheckResources.SetThirdPersonGramar + " " + InstallationCheckResources.Folder+": "+ appsettings.ServerClient.UncDatariosClientAppDataPath);
                 }
                 // The value is compared as a string against sharedFolderIsShared, not parsed as a
                 // boolean.
-                if (!appsettings.ServerClient.UncLandarioClientAppDataPathIsShared.Equals(sharedFolderIsShared))
+                if (!appsettings.ServerClient.UncDatariosClientAppDataPathIsShared.Equals(sharedFolderIsShared))
                 {
                     stringBuilder.AppendLine(InstallationCheckResources.SharedFolderIsNotShared??"");
                 }

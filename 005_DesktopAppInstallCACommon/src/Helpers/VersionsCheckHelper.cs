@@ -18,13 +18,12 @@ namespace DesktopApp.Install.CA.Common.Helpers
             switch (installation.TypeOfInstallation)
             {
                 case TypeOfInstallationEnum.Client:
-                    return ClientVersionCompare(installation.LandarioVersion,
+                    return ClientVersionCompare(installation.DatariosVersion,
                         installation.ClientVersion, installation.NotificationVersion, out error);
                 case TypeOfInstallationEnum.Server:
-                    return ServerVersionCompare(installation.LandarioVersion, installation.ServiceVersion, out error);
-                case TypeOfInstallationEnum.Complete:
+                    return ServerVersionCompare(installation.DatariosVersion, installation.ServiceVersion, out error);
                 default:
-                    return CompleteVersionCompare(installation.LandarioVersion, installation.ClientVersion,
+                    return CompleteVersionCompare(installation.DatariosVersion, installation.ClientVersion,
                         installation.NotificationVersion, installation.ServiceVersion, out error);
             }
         }

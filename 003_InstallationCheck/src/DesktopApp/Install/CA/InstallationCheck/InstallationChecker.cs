@@ -83,7 +83,7 @@ namespace DesktopApp.Install.CA.InstallationCheck
                 // The client appsettings.json is read twice in this case. The second read (line
                 // 70) replaces the first. ServerAppSettings and ServerAppSettingsInstall stay null
                 // here.
-                case var newVersionInstall when newVersionInstall == TypeOfInstallationEnum.NewVersionInstall:
+                case var newVersionInstall when newVersionInstall == TypeOfInstallationEnum.Client:
                     ClientAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + "DatariosClient\\appsettings.install.json");
                     TrayCenterAppAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + "DatariosNotification\\appsettings.install.json");
                     ClientAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + "DatariosClient\\appsettings.json");
@@ -94,13 +94,13 @@ namespace DesktopApp.Install.CA.InstallationCheck
                     break;
                 // Only service files are loaded here. Client and notification properties stay
                 // null, so their checks fail through the catch blocks.
-                case var serverInstall when serverInstall == TypeOfInstallationEnum.ServerInstall:
+                case var serverInstall when serverInstall == TypeOfInstallationEnum.Server:
                     ServerAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + "DatariosService\\appsettings.install.json");
                     Installation.ServiceExeFiles = Installation.ServiceExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetExeFilesInDirectory.ps1", new string[] { "Path", Installation.AppDir + "DatariosService" }), Installation.AppDir + "DatariosService");
                     ServerAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + "DatariosService\\appsettings.json");
 
                     break;
-                case var allInstall when allInstall == TypeOfInstallationEnum.FullInstall || allInstall == TypeOfInstallationEnum.LocalInstall:
+                case var allInstall when allInstall == TypeOfInstallationEnum.Typical || allInstall == TypeOfInstallationEnum.Hybrid:
 
                     ClientAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + "DatariosClient\\appsettings.install.json");
                     TrayCenterAppAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + "DatariosNotification\\appsettings.install.json");
