@@ -10,12 +10,11 @@ namespace DesktopApp.Install.CA.Common.Helpers
     public class ServiceHelper
     {
         /// <summary>
-        /// The serviceName argument is not used; the script is always asked about the service
-        /// "LandarioMaster" on the local machine.
+        /// The script is asked about the service on the local machine.
         /// </summary>
         public static string GetUserWhoRunsService(string serviceName)
         {
-            var parametres = new object[] { "Service", "LandarioMaster", "Computer", Environment.MachineName };
+            var parametres = new object[] { "Service", serviceName, "Computer", Environment.MachineName };
             var user = GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetServiceLogOnAs.ps1", parametres);
             return user;
         }

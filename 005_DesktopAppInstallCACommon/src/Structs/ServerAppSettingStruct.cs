@@ -10,11 +10,11 @@ namespace DesktopApp.Install.CA.Common.Structs
         {
             Port = port;
             Ip = ip;
-            UncLandarioAppDataPath = appdata;
+            UncDatariosAppDataPath = appdata;
         }
 
         public string Port { get; set; }
         public string Ip { get; set; }
-        public string UncLandarioAppDataPath { get; set; }
+        public string UncDatariosAppDataPath { get; set; }
     }
 }

@@ -10,13 +10,13 @@ namespace DesktopApp.Install.CA.Common.Structs
         {
             Port = port;
             ServerIp = serverIp;
-            UncLandarioClientAppDataPath = clientAppdata;
-            UncLandarioClientAppDataPathIsShared = clientAppdataIsShared;
+            UncDatariosClientAppDataPath = clientAppdata;
+            UncDatariosClientAppDataPathIsShared = clientAppdataIsShared;
         }
 
         public string Port { get; set; }
         public string ServerIp { get; set; }
-        public string UncLandarioClientAppDataPath { get; set; }
-        public string UncLandarioClientAppDataPathIsShared { get; set; }
+        public string UncDatariosClientAppDataPath { get; set; }
+        public string UncDatariosClientAppDataPathIsShared { get; set; }
     }
 }
