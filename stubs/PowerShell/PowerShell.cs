@@ -77,7 +77,6 @@ namespace System.Management.Automation
             var output = new Collection<PSObject>();
             using (var pwsh = Process.Start(start))
             {
-                pwsh.ErrorDataReceived += (sender, e) => { };
                 pwsh.BeginErrorReadLine();
                 string line;
                 while ((line = pwsh.StandardOutput.ReadLine()) != null)
