@@ -10,7 +10,7 @@ using System.Text;
 
 namespace System.Management.Automation
 {
-    public class PowerShell
+    public class PowerShell : IDisposable
     {
         private readonly List<Command> commands = new List<Command>();
         private bool statementEnded = true;
@@ -86,6 +86,13 @@ namespace System.Management.Automation
                 pwsh.WaitForExit();
             }
             return output;
+        }
+
+        /// <summary>
+        /// Nothing is left to release: each Invoke waits for its pwsh process and disposes it.
+        /// </summary>
+        public void Dispose()
+        {
         }
 
         private PowerShell Add(Command command)

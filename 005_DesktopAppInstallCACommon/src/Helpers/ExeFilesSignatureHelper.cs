@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using DesktopApp.Install.CA.Common.Extensions;
@@ -47,9 +48,10 @@ namespace DesktopApp.Install.CA.Common.Helpers
                     }
                 };
                 bool rcb = checkChain.Build(fileCertificate);
-                // A file passes only if the chain builds and the certificate serial matches the
-                // expected value exactly, as an ordinal string comparison.
-                if (!(fileCertificate.SerialNumber != null && rcb && fileCertificate.SerialNumber.Equals("0E66A364D0F58CC57EF9A2CA191B6630")))
+                // A file passes only if the chain builds, the file still matches its signature and
+                // the certificate serial matches the expected value exactly, as an ordinal string
+                // comparison.
+                if (!(fileCertificate.SerialNumber != null && rcb && FileMatchesSignature(file) && fileCertificate.SerialNumber.Equals("0E66A364D0F58CC57EF9A2CA191B6630")))
                 {
                     errorSentences.AppendLine(InstallationCheckResources.CertificateError +" "+ file + " - " +
                                               InstallationCheckResources.ExpectedCertificateSerialNumber + " 0E66A364D0F58CC57EF9A2CA191B6630, " +
@@ -67,6 +69,63 @@ namespace DesktopApp.Install.CA.Common.Helpers
                                           InstallationCheckResources.FileCertificateSerialNumberNotFound);
                 return errorSentences;
             }
+        }
+
+        /// <summary>
+        /// Windows verifies the file's Authenticode signature, so a file changed after signing fails.
+        /// </summary>
+        private static bool FileMatchesSignature(string file)
+        {
+            var fileInfo = new WinTrustFileInfo { StructSize = Marshal.SizeOf(typeof(WinTrustFileInfo)), FilePath = file };
+            var fileInfoPointer = Marshal.AllocHGlobal(fileInfo.StructSize);
+            try
+            {
+                Marshal.StructureToPtr(fileInfo, fileInfoPointer, false);
+                var trustData = new WinTrustData
+                {
+                    StructSize = Marshal.SizeOf(typeof(WinTrustData)),
+                    UIChoice = 2, // WTD_UI_NONE
+                    UnionChoice = 1, // WTD_CHOICE_FILE
+                    FileInfo = fileInfoPointer
+                };
+                // WINTRUST_ACTION_GENERIC_VERIFY_V2; 0 means the signature is valid.
+                return WinVerifyTrust(IntPtr.Zero, new Guid("00AAC56B-CD44-11D0-8CC2-00C04FC295EE"), ref trustData) == 0;
+            }
+            finally
+            {
+                Marshal.DestroyStructure(fileInfoPointer, typeof(WinTrustFileInfo));
+                Marshal.FreeHGlobal(fileInfoPointer);
+            }
+        }
+
+        [DllImport("wintrust.dll", ExactSpelling = true)]
+        private static extern int WinVerifyTrust(IntPtr hwnd, [MarshalAs(UnmanagedType.LPStruct)] Guid actionId, ref WinTrustData trustData);
+
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+        private struct WinTrustFileInfo
+        {
+            public int StructSize;
+            public string FilePath;
+            public IntPtr File;
+            public IntPtr KnownSubject;
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct WinTrustData
+        {
+            public int StructSize;
+            public IntPtr PolicyCallbackData;
+            public IntPtr SIPClientData;
+            public int UIChoice;
+            public int RevocationChecks;
+            public int UnionChoice;
+            public IntPtr FileInfo;
+            public int StateAction;
+            public IntPtr StateData;
+            public IntPtr URLReference;
+            public int ProvFlags;
+            public int UIContext;
+            public IntPtr SignatureSettings;
         }
     }
 }

@@ -73,9 +73,10 @@ namespace DesktopApp.Install.CA.Common.Helpers
         /// </summary>
         private static void GetHighestFolder(string path)
         {
-            // A path with no backslash makes LastIndexOf return -1, so Remove throws and IsCorrect
+            // A trailing backslash is skipped, so "C:\A\B\" walks up to "C:\A" as "C:\A\B" does. A
+            // path with no backslash makes LastIndexOf return -1, so Remove throws and IsCorrect
             // answers "No".
-            path = path.Remove(path.LastIndexOf('\\'));
+            path = path.Remove(path.TrimEnd('\\').LastIndexOf('\\'));
             if (!Directory.Exists(path))
             {
                 GetHighestFolder(path);

@@ -24,12 +24,12 @@ namespace DesktopApp.Install.CA.Common.Helpers
                 // pathToScript is a manifest resource name, not a file path.
                 using (Stream stream = assembly.GetManifestResourceStream(resourceName))
                 using (StreamReader reader = new StreamReader(stream))
+                using (PowerShell result = PowerShell.Create())
                 {
                     string script = reader.ReadToEnd();
                     var stringResult = new System.Text.StringBuilder();
 
-                    PowerShell result;
-                    result = PowerShell.Create().AddScript(script);
+                    result.AddScript(script);
                     // Parameters come in name/value pairs: i is advanced inside the call to read
                     // the value. An odd trailing name throws and stops the loop.
                     for (int i = 0; i < parametres.Length; i++)
@@ -45,8 +45,8 @@ namespace DesktopApp.Install.CA.Common.Helpers
                     }
                     result.AddStatement();
                     // This is added as a separate statement after the script and parameters, so it
-                    // runs after them.
-                    result.AddCommand("Set-ExecutionPolicy").AddArgument("Unrestricted");
+                    // runs after them; its scope is this process alone, so the machine's policy stays.
+                    result.AddCommand("Set-ExecutionPolicy").AddArgument("Unrestricted").AddParameter("Scope", "Process");
                     foreach (var resultProperty in result.Invoke())
                     {
                         stringResult.AppendLine($"{resultProperty}");
@@ -55,9 +55,10 @@ namespace DesktopApp.Install.CA.Common.Helpers
                     return stringResult.TrimEndOfLine();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return ex.ToString();
+                // A script that cannot run gives no value, as a missing property does.
+                return string.Empty;
             }
         }
     }

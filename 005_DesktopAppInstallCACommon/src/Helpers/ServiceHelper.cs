@@ -26,15 +26,15 @@ namespace DesktopApp.Install.CA.Common.Helpers
 
         public static bool ServiceIsRunningMethod(string serviceName)
         {
-            var sc = new ServiceController
+            using (var sc = new ServiceController
             {
                 ServiceName = serviceName
-            };
-
-
-            // The existence check runs first because reading Status for a service that is not
-            // installed throws.
-            return ServiceExists(serviceName) && sc.Status == ServiceControllerStatus.Running;
+            })
+            {
+                // The existence check runs first because reading Status for a service that is not
+                // installed throws.
+                return ServiceExists(serviceName) && sc.Status == ServiceControllerStatus.Running;
+            }
         }
 
         /// <summary>

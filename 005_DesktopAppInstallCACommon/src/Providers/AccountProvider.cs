@@ -42,12 +42,13 @@ namespace DesktopApp.Install.CA.Common.Providers
                 // and the StreamReader constructor then throws.
                 using (Stream stream = ass.GetManifestResourceStream(resource))
                 using (StreamReader reader = new StreamReader(stream))
+                using (PowerShell PowerShellInstance = PowerShell.Create())
                 {
                     string psScript = reader.ReadToEnd();
 
                     Collection<PSObject> PSOutput;
 
-                    PowerShell PowerShellInstance = PowerShell.Create().AddScript(psScript);
+                    PowerShellInstance.AddScript(psScript);
 
                     PowerShellInstance.AddParameter("user", account);
                     PowerShellInstance.AddParameter("pass", password);
@@ -56,7 +57,7 @@ namespace DesktopApp.Install.CA.Common.Providers
                     // Each AddStatement starts a new pipeline statement, so these commands run
                     // after the script instead of being piped its output.
                     PowerShellInstance.AddStatement();
-                    PowerShellInstance.AddCommand("Set-ExecutionPolicy").AddArgument("unrestricted");
+                    PowerShellInstance.AddCommand("Set-ExecutionPolicy").AddArgument("unrestricted").AddParameter("Scope", "Process");
                     PowerShellInstance.AddStatement();
                     PowerShellInstance.AddCommand("Set-Profile").AddArgument("NoProfile");
                     PSOutput = PowerShellInstance.Invoke();
@@ -88,14 +89,15 @@ namespace DesktopApp.Install.CA.Common.Providers
             int index = 0;
             using (Stream stream = ass.GetManifestResourceStream(resource))
             using (StreamReader reader = new StreamReader(stream))
+            using (PowerShell PowerShellInstance = PowerShell.Create())
             {
                 string psScript = await reader.ReadToEndAsync();
 
-                PowerShell PowerShellInstance = PowerShell.Create().AddScript(psScript);
+                PowerShellInstance.AddScript(psScript);
 
                 PowerShellInstance.AddParameter("user", samAccountName);
                 PowerShellInstance.AddStatement();
-                PowerShellInstance.AddCommand("Set-ExecutionPolicy").AddArgument("unrestricted");
+                PowerShellInstance.AddCommand("Set-ExecutionPolicy").AddArgument("unrestricted").AddParameter("Scope", "Process");
                 PowerShellInstance.AddStatement();
                 PowerShellInstance.AddCommand("Set-Profile").AddArgument("NoProfile");
                 // Invoke runs synchronously; only the script read above is awaited.
