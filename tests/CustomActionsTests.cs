@@ -55,6 +55,8 @@ namespace DesktopApp.Install.CA.Tests
         [Fact]
         public void CreateAppsettingsInstallJsons_Server_WritesOnlyTheServiceFileAndRemovesTheClientFolders()
         {
+            File.WriteAllText(appDir + "DatariosClient/appsettings.json", "{}");
+
             Assert.Equal(ActionResult.Success, CustomActions.CreateAppsettingsInstallJsons(InstallSession("RB_ADVANCED", "RB_SERVER")));
 
             Assert.Contains("\"UncDatariosAppDataPath\":\"" + appDir + "ServiceData/\"", File.ReadAllText(appDir + "DatariosService/appsettings.install.json"));

@@ -77,20 +77,20 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
                     File.WriteAllText(appdir + "DatariosNotification\\appsettings.install.json", JsonConvert.SerializeObject(structForFileCreation), Encoding.UTF8);
                 }
 
-                // Directory.Delete without the recursive flag only removes an empty folder; a
-                // folder that still holds files throws, and the catch below then returns Failure.
+                // The folders of the components that the type leaves out are removed with whatever
+                // files they still hold.
                 if (typeOfInstallation.ToString() == TypeOfInstallationEnum.Server.ToString())
                 {
                     if (Directory.Exists(appdir + "DatariosClient"))
-                        Directory.Delete(appdir + "DatariosClient");
+                        Directory.Delete(appdir + "DatariosClient", true);
 
                     if (Directory.Exists(appdir + "DatariosNotification"))
-                        Directory.Delete(appdir + "DatariosNotification");
+                        Directory.Delete(appdir + "DatariosNotification", true);
                 }
 
                 if (typeOfInstallation.ToString() == TypeOfInstallationEnum.Client.ToString() && Directory.Exists(appdir + "DatariosService"))
                 {
-                    Directory.Delete(appdir + "DatariosService");
+                    Directory.Delete(appdir + "DatariosService", true);
                 }
 
 

@@ -86,6 +86,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
             }
             catch (Exception e)
             {
+                Directory.CreateDirectory("C:\\temp");
                 using (var sw = File.AppendText("C:\\temp\\DatariosError.txt"))
                 {
                     sw.WriteLine(e);

@@ -107,6 +107,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
             }
             catch(System.Exception e)
             {
+                Directory.CreateDirectory(@"C:\temp");
                 using (StreamWriter writer =
                         File.AppendText(@"C:\temp\DatariosError.txt"))
                 {

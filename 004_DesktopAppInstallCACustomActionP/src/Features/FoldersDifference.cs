@@ -18,14 +18,13 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
         /// <returns>Úspěšnost operace</returns>
         public static ActionResult Check(Session session)
         {
-            // The comparison is ordinal and case-sensitive, with no normalisation, so paths that
-            // differ only in case or in a trailing backslash count as different.
+            // Windows paths ignore letter case, and a trailing backslash names the same folder.
             string appPath = session["APPDIR"];
             string path = session["DATARIOS_SERVICE_DATA_FOLDER"];
 
             string correct = string.Empty;
 
-            if (!appPath.Equals(path))
+            if (!appPath.TrimEnd('\\').Equals(path.TrimEnd('\\'), System.StringComparison.OrdinalIgnoreCase))
             {
                 correct = "Yes";
             }

@@ -69,6 +69,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
             {
                 // Exceptions on the dialog thread are appended to a file instead of being
                 // rethrown, because an unhandled exception there would end the installer process.
+                Directory.CreateDirectory(@"C:\temp");
                 using (StreamWriter writer =
                         File.AppendText(@"C:\temp\DatariosError.txt"))
                 {

@@ -28,20 +28,19 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
 
                 foreach (string folder in folders)
                 {
-                    // Folders are matched by a suffix of their full path, so with version 1.2.3 a
-                    // folder named "11.2.3" is kept as well.
-                    if (!folder.EndsWith(actualVersion))
+                    // Only the folder named exactly as the product version is kept.
+                    if (!Path.GetFileName(folder).Equals(actualVersion))
                     {
                         // Only Datarios.exe is removed. A folder is deleted only if it then
-                        // contains no files, and Directory.Delete also fails if subfolders remain.
+                        // contains no files, neither in it nor in its subfolders.
                         if (File.Exists(folder + @"\Datarios.exe"))
                         {
                             File.Delete(folder + @"\Datarios.exe");
                         }
 
-                        if (Directory.GetFiles(folder).Length == 0)
+                        if (Directory.GetFiles(folder, "*", SearchOption.AllDirectories).Length == 0)
                         {
-                            Directory.Delete(folder);
+                            Directory.Delete(folder, true);
                         }
                     }
                 }

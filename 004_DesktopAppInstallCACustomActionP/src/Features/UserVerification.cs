@@ -171,6 +171,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
             }
             catch (Exception e)
             {
+                Directory.CreateDirectory(@"C:\temp");
                 using (StreamWriter writer =
                         File.AppendText(@"C:\temp\DatariosError.txt"))
                 {
