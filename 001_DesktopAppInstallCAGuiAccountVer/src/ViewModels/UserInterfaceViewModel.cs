@@ -93,8 +93,9 @@ namespace DesktopApp.Install.CA.Gui.AccountVerification.ViewModels {
                     string account = CustomValidation ? Account : Users[SelectedIndexOfUser].Username;
 
                     // A typed account without a backslash or an at sign is not in a domain format;
-                    // null tells the caller to show the format message.
-                    if(account == Account && !account.Contains(@"\") && !account.Contains("@")) {
+                    // null tells the caller to show the format message. A search result is checked
+                    // in its own context, even when its name is the one typed.
+                    if(CustomValidation && !account.Contains(@"\") && !account.Contains("@")) {
                         IsValid = null;
                         return IsValid;
                     }
