@@ -1,3 +1,4 @@
+using DesktopApp.Install.CA.Common.Constants;
 using DesktopApp.Install.CA.Common.Enums;
 using DesktopApp.Install.CA.Common.Extensions;
 using DesktopApp.Install.CA.Common.Helpers;
@@ -57,24 +58,22 @@ namespace DesktopApp.Install.CA.InstallationCheck
             Installation.AppDir = path;
             // HKCU holds the per-user client and notification versions. Run under another account,
             // these reads see that account's hive.
-            Installation.ClientVersion = GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetValueFromRegistry.ps1", new string[] { "Path", "HKCU:\\SOFTWARE\\RensaRex\\DatariosClient", "ValueName", "Version" });
-            Installation.NotificationVersion = GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetValueFromRegistry.ps1", new string[] { "Path", "HKCU:\\SOFTWARE\\RensaRex\\DatariosNotification", "ValueName", "Version" });
+            Installation.ClientVersion = GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetPropertyFromRegistry, new string[] { InstalationCheckConstants.PathParam, InstalationCheckConstants.RegistryHKCUClient, InstalationCheckConstants.RegistryValueNameParam, InstalationCheckConstants.VersionRegistryValue });
+            Installation.NotificationVersion = GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetPropertyFromRegistry, new string[] { InstalationCheckConstants.PathParam, InstalationCheckConstants.RegistryHKCUNotification, InstalationCheckConstants.RegistryValueNameParam, InstalationCheckConstants.VersionRegistryValue });
             // Service and server values are read from WOW6432Node, the 32-bit view of HKLM.
-            Installation.ServiceVersion = GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetValueFromRegistry.ps1", new string[] { "Path", "HKLM:\\SOFTWARE\\WOW6432Node\\RensaRex\\DatariosService", "ValueName", "Version" });
-            Installation.PortServer = GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetValueFromRegistry.ps1", new string[] { "Path", "HKLM:\\SOFTWARE\\WOW6432Node\\RensaRex\\Datarios", "ValueName", "PortServer" });
-            Installation.IpServer = GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetValueFromRegistry.ps1", new string[] { "Path", "HKLM:\\SOFTWARE\\WOW6432Node\\RensaRex\\Datarios", "ValueName", "IpServer" });
-            Installation.SharedFolderPath = GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetValueFromRegistry.ps1", new string[] { "Path", "HKLM:\\SOFTWARE\\WOW6432Node\\RensaRex\\Datarios", "ValueName", "UncDatariosClientAppDataPath" });
-            Installation.SharedFolderIsShared = GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetValueFromRegistry.ps1", new string[] { "Path", "HKLM:\\SOFTWARE\\WOW6432Node\\RensaRex\\Datarios", "ValueName", "UncDatariosClientAppDataPathIsShared" });
-            Installation.UncDatariosAppDataPath = GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetValueFromRegistry.ps1", new string[] { "Path", "HKLM:\\SOFTWARE\\WOW6432Node\\RensaRex\\Datarios", "ValueName", "UncDatariosAppDataPath" });
-            // This name must match the service queried in the next line, which passes it as a
-            // literal.
-            Installation.ServiceName = "DatariosMaster";
-            Installation.ServiceLoggedOnAsUser = GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetServiceLogOnAs.ps1", new string[] { "Service", "DatariosMaster", "Computer", Environment.MachineName });
+            Installation.ServiceVersion = GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetPropertyFromRegistry, new string[] { InstalationCheckConstants.PathParam, InstalationCheckConstants.RegistryHKLMService, InstalationCheckConstants.RegistryValueNameParam, InstalationCheckConstants.VersionRegistryValue });
+            Installation.PortServer = GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetPropertyFromRegistry, new string[] { InstalationCheckConstants.PathParam, InstalationCheckConstants.RegistryHKLM, InstalationCheckConstants.RegistryValueNameParam, InstalationCheckConstants.PortRegistryValue });
+            Installation.IpServer = GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetPropertyFromRegistry, new string[] { InstalationCheckConstants.PathParam, InstalationCheckConstants.RegistryHKLM, InstalationCheckConstants.RegistryValueNameParam, InstalationCheckConstants.IpServerRegistryValue });
+            Installation.SharedFolderPath = GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetPropertyFromRegistry, new string[] { InstalationCheckConstants.PathParam, InstalationCheckConstants.RegistryHKLM, InstalationCheckConstants.RegistryValueNameParam, InstalationCheckConstants.SharedFolderRegistryValue });
+            Installation.SharedFolderIsShared = GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetPropertyFromRegistry, new string[] { InstalationCheckConstants.PathParam, InstalationCheckConstants.RegistryHKLM, InstalationCheckConstants.RegistryValueNameParam, InstalationCheckConstants.SharedFolderIsSharedRegistryValue });
+            Installation.UncDatariosAppDataPath = GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetPropertyFromRegistry, new string[] { InstalationCheckConstants.PathParam, InstalationCheckConstants.RegistryHKLM, InstalationCheckConstants.RegistryValueNameParam, InstalationCheckConstants.UncDatariosAppDataPath });
+            Installation.ServiceName = InstalationCheckConstants.ServiceNameConst;
+            Installation.ServiceLoggedOnAsUser = GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetServiceLogOnAsScriptPath, new string[] { InstalationCheckConstants.ServiceParam, InstalationCheckConstants.ServiceNameConst, InstalationCheckConstants.ComputerParam, Environment.MachineName });
             // A fresh builder on every Init, so a repeated Init drops earlier error text.
             Installation.ErrorText = new StringBuilder();
             // A null AppDir is passed to the script as an empty string. The later path joins below
             // still use AppDir as it is.
-            Installation.DatariosExeFiles = Installation.DatariosExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetExeFilesInDirectory.ps1", new string[] { "Path", Installation.AppDir ?? string.Empty }), Installation.AppDir);
+            Installation.DatariosExeFiles = Installation.DatariosExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetExeFilesScriptPath, new string[] { InstalationCheckConstants.PathParam, Installation.AppDir ?? string.Empty }), Installation.AppDir);
 
             // AppDir is joined to subfolder names with no separator, so it must end with a
             // backslash, as in "C:\\App\\" + "DatariosClient".
@@ -84,33 +83,33 @@ namespace DesktopApp.Install.CA.InstallationCheck
                 // 70) replaces the first. ServerAppSettings and ServerAppSettingsInstall stay null
                 // here.
                 case var newVersionInstall when newVersionInstall == TypeOfInstallationEnum.Client:
-                    ClientAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + "DatariosClient\\appsettings.install.json");
-                    TrayCenterAppAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + "DatariosNotification\\appsettings.install.json");
-                    ClientAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + "DatariosClient\\appsettings.json");
-                    Installation.ClientExeFiles = Installation.ClientExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetExeFilesInDirectory.ps1", new string[] { "Path", Installation.AppDir + "DatariosClient" }), Installation.AppDir + "DatariosClient");
-                    Installation.NotificationExeFiles = Installation.NotificationExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetExeFilesInDirectory.ps1", new string[] { "Path", Installation.AppDir + "DatariosNotification" }), Installation.AppDir + "DatariosNotification");
-                    ClientAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + "DatariosClient\\appsettings.json");
-                    NotificationAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + "DatariosNotification\\appsettings.json");
+                    ClientAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + InstalationCheckConstants.DatariosClientAppsettingInstallJsonPath);
+                    TrayCenterAppAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + InstalationCheckConstants.DatariosNotificationAppsettingInstallJsonPath);
+                    ClientAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + InstalationCheckConstants.DatariosClientAppsettingJsonPath);
+                    Installation.ClientExeFiles = Installation.ClientExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetExeFilesScriptPath, new string[] { InstalationCheckConstants.PathParam, Installation.AppDir + InstalationCheckConstants.DatariosClientExe }), Installation.AppDir + InstalationCheckConstants.DatariosClientExe);
+                    Installation.NotificationExeFiles = Installation.NotificationExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetExeFilesScriptPath, new string[] { InstalationCheckConstants.PathParam, Installation.AppDir + InstalationCheckConstants.DatariosNotificationExe }), Installation.AppDir + InstalationCheckConstants.DatariosNotificationExe);
+                    ClientAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + InstalationCheckConstants.DatariosClientAppsettingJsonPath);
+                    NotificationAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + InstalationCheckConstants.DatariosNotificationAppsettingJsonPath);
                     break;
                 // Only service files are loaded here. Client and notification properties stay
                 // null, so their checks fail through the catch blocks.
                 case var serverInstall when serverInstall == TypeOfInstallationEnum.Server:
-                    ServerAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + "DatariosService\\appsettings.install.json");
-                    Installation.ServiceExeFiles = Installation.ServiceExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetExeFilesInDirectory.ps1", new string[] { "Path", Installation.AppDir + "DatariosService" }), Installation.AppDir + "DatariosService");
-                    ServerAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + "DatariosService\\appsettings.json");
+                    ServerAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + InstalationCheckConstants.DatariosServiceAppsettingInstallJsonPath);
+                    Installation.ServiceExeFiles = Installation.ServiceExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetExeFilesScriptPath, new string[] { InstalationCheckConstants.PathParam, Installation.AppDir + InstalationCheckConstants.DatariosServiceExe }), Installation.AppDir + InstalationCheckConstants.DatariosServiceExe);
+                    ServerAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + InstalationCheckConstants.DatariosServiceAppsettingJsonPath);
 
                     break;
                 case var allInstall when allInstall == TypeOfInstallationEnum.Typical || allInstall == TypeOfInstallationEnum.Hybrid:
 
-                    ClientAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + "DatariosClient\\appsettings.install.json");
-                    TrayCenterAppAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + "DatariosNotification\\appsettings.install.json");
-                    ServerAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + "DatariosService\\appsettings.install.json");
-                    ClientAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + "DatariosClient\\appsettings.json");
-                    NotificationAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + "DatariosNotification\\appsettings.json");
-                    ServerAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + "DatariosService\\appsettings.json");
-                    Installation.ClientExeFiles = Installation.ClientExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetExeFilesInDirectory.ps1", new string[] { "Path", Installation.AppDir + "DatariosClient" }), Installation.AppDir + "DatariosClient");
-                    Installation.NotificationExeFiles = Installation.NotificationExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetExeFilesInDirectory.ps1", new string[] { "Path", Installation.AppDir + "DatariosNotification" }), Installation.AppDir + "DatariosNotification");
-                    Installation.ServiceExeFiles = Installation.ServiceExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetExeFilesInDirectory.ps1", new string[] { "Path", Installation.AppDir + "DatariosService" }), Installation.AppDir + "DatariosService");
+                    ClientAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + InstalationCheckConstants.DatariosClientAppsettingInstallJsonPath);
+                    TrayCenterAppAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + InstalationCheckConstants.DatariosNotificationAppsettingInstallJsonPath);
+                    ServerAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + InstalationCheckConstants.DatariosServiceAppsettingInstallJsonPath);
+                    ClientAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + InstalationCheckConstants.DatariosClientAppsettingJsonPath);
+                    NotificationAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + InstalationCheckConstants.DatariosNotificationAppsettingJsonPath);
+                    ServerAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + InstalationCheckConstants.DatariosServiceAppsettingJsonPath);
+                    Installation.ClientExeFiles = Installation.ClientExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetExeFilesScriptPath, new string[] { InstalationCheckConstants.PathParam, Installation.AppDir + InstalationCheckConstants.DatariosClientExe }), Installation.AppDir + InstalationCheckConstants.DatariosClientExe);
+                    Installation.NotificationExeFiles = Installation.NotificationExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetExeFilesScriptPath, new string[] { InstalationCheckConstants.PathParam, Installation.AppDir + InstalationCheckConstants.DatariosNotificationExe }), Installation.AppDir + InstalationCheckConstants.DatariosNotificationExe);
+                    Installation.ServiceExeFiles = Installation.ServiceExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetExeFilesScriptPath, new string[] { InstalationCheckConstants.PathParam, Installation.AppDir + InstalationCheckConstants.DatariosServiceExe }), Installation.AppDir + InstalationCheckConstants.DatariosServiceExe);
                     break;
                 // Any other installation type is rejected before a check can run on an unloaded
                 // state.

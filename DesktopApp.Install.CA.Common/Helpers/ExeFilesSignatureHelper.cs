@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using DesktopApp.Install.CA.Common.Constants;
 using DesktopApp.Install.CA.Common.Extensions;
 using DesktopApp.Install.CA.Common.Resources;
 
@@ -51,10 +52,10 @@ namespace DesktopApp.Install.CA.Common.Helpers
                 // A file passes only if the chain builds, the file still matches its signature and
                 // the certificate serial matches the expected value exactly, as an ordinal string
                 // comparison.
-                if (!(fileCertificate.SerialNumber != null && rcb && FileMatchesSignature(file) && fileCertificate.SerialNumber.Equals("0E66A364D0F58CC57EF9A2CA191B6630")))
+                if (!(fileCertificate.SerialNumber != null && rcb && FileMatchesSignature(file) && fileCertificate.SerialNumber.Equals(InstalationCheckConstants.CertificateSerialNumber)))
                 {
                     errorSentences.AppendLine(InstallationCheckResources.CertificateError +" "+ file + " - " +
-                                              InstallationCheckResources.ExpectedCertificateSerialNumber + " 0E66A364D0F58CC57EF9A2CA191B6630, " +
+                                              InstallationCheckResources.ExpectedCertificateSerialNumber + " " + InstalationCheckConstants.CertificateSerialNumber + ", " +
                                               InstallationCheckResources.FileCertificateSerialNumber+" "+
                                               fileCertificate.SerialNumber);
                 }
@@ -65,7 +66,7 @@ namespace DesktopApp.Install.CA.Common.Helpers
                 // Any exception, including a missing file or a file with no signature, is reported
                 // as having no certificate serial number.
                 errorSentences.AppendLine(InstallationCheckResources.CertificateError + " " + file + " - " +
-                                          InstallationCheckResources.ExpectedCertificateSerialNumber + " 0E66A364D0F58CC57EF9A2CA191B6630, " +
+                                          InstallationCheckResources.ExpectedCertificateSerialNumber + " " + InstalationCheckConstants.CertificateSerialNumber + ", " +
                                           InstallationCheckResources.FileCertificateSerialNumberNotFound);
                 return errorSentences;
             }

@@ -1,3 +1,4 @@
+using DesktopApp.Install.CA.Common.Constants;
 using System;
 using System.IO;
 
@@ -46,7 +47,7 @@ namespace DesktopApp.Install.CA.Common.Helpers
                     FileOptions.DeleteOnClose))
                 { }
 
-                answer = "Yes";
+                answer = CustomActionsConstants.IsValid;
 
                 if (!exist)
                 {
@@ -61,7 +62,7 @@ namespace DesktopApp.Install.CA.Common.Helpers
             }
             catch
             {
-                answer = "No";
+                answer = CustomActionsConstants.IsInValid;
                 return false;
             }
         }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Management.Automation;
 using System.Reflection;
+using DesktopApp.Install.CA.Common.Constants;
 using DesktopApp.Install.CA.Common.Extensions;
 
 namespace DesktopApp.Install.CA.Common.Helpers
@@ -46,7 +47,7 @@ namespace DesktopApp.Install.CA.Common.Helpers
                     result.AddStatement();
                     // This is added as a separate statement after the script and parameters, so it
                     // runs after them; its scope is this process alone, so the machine's policy stays.
-                    result.AddCommand("Set-ExecutionPolicy").AddArgument("Unrestricted").AddParameter("Scope", "Process");
+                    result.AddCommand(InstalationCheckConstants.SetExecutionPolicy).AddArgument(InstalationCheckConstants.UnrestrictedMode).AddParameter("Scope", "Process");
                     foreach (var resultProperty in result.Invoke())
                     {
                         stringResult.AppendLine($"{resultProperty}");

@@ -1,3 +1,4 @@
+using DesktopApp.Install.CA.Common.Constants;
 using System;
 
 namespace DesktopApp.Install.CA.Common.Helpers
@@ -10,19 +11,19 @@ namespace DesktopApp.Install.CA.Common.Helpers
         /// </summary>
         public static string GetInstallProp(string property, string advancedProperty)
         {
-            if (property == "RB_TYPICAL")
+            if (property == CustomActionsConstants.InstallPropTypicalFromAdvancedInstaller)
             {
-                return "Typical";
+                return CustomActionsConstants.InstallPropForEnumTypical;
             }
 
             switch (advancedProperty)
             {
-                case "RB_CLIENT":
-                    return "Client";
-                case "RB_SERVER":
-                    return "Server";
-                case "RB_COMPLETE":
-                    return "Hybrid";
+                case CustomActionsConstants.InstallPropClientFromAdvancedInstaller:
+                    return CustomActionsConstants.InstallPropForEnumClient;
+                case CustomActionsConstants.InstallPropServerFromAdvancedInstaller:
+                    return CustomActionsConstants.InstallPropForEnumServer;
+                case CustomActionsConstants.InstallPropHybridFromAdvancedInstaller:
+                    return CustomActionsConstants.InstallPropForEnumHybrid;
                 default:
                     throw new ArgumentException();
             }

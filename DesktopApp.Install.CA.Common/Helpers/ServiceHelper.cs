@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.ServiceProcess;
 using System.Text;
+using DesktopApp.Install.CA.Common.Constants;
 using DesktopApp.Install.CA.Common.Extensions;
 using DesktopApp.Install.CA.Common.Resources;
 
@@ -14,8 +15,8 @@ namespace DesktopApp.Install.CA.Common.Helpers
         /// </summary>
         public static string GetUserWhoRunsService(string serviceName)
         {
-            var parametres = new object[] { "Service", serviceName, "Computer", Environment.MachineName };
-            var user = GetPropertyHelper.GetPropertyFromPSScript("DesktopApp.Install.CA.Common.PSScripts.GetServiceLogOnAs.ps1", parametres);
+            var parametres = new object[] { InstalationCheckConstants.ServiceParam, serviceName, InstalationCheckConstants.ComputerParam, Environment.MachineName };
+            var user = GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetServiceLogOnAsScriptPath, parametres);
             return user;
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using DesktopApp.Install.CA.Common.Constants;
 using DesktopApp.Install.CA.Common.Extensions;
 using DesktopApp.Install.CA.Common.Resources;
 
@@ -13,7 +14,7 @@ namespace DesktopApp.Install.CA.Common.Helpers
         /// </summary>
         public static bool UpdateIniExist(string path)
         {
-            var updateIni = path + "Aktualizovat.ini";
+            var updateIni = path + InstalationCheckConstants.UpdateIniPath;
 
             return File.Exists(updateIni);
         }
@@ -29,14 +30,14 @@ namespace DesktopApp.Install.CA.Common.Helpers
                 stringBuilder.AppendLine(InstallationCheckResources.UpdateIniDoesntExist);
             }
 
-            var iniFile = new IniFile(path+"Aktualizovat.ini");
-            var versionFromIni = iniFile.Read("General", "ApplicationVersion");
+            var iniFile = new IniFile(path+InstalationCheckConstants.UpdateIniPath);
+            var versionFromIni = iniFile.Read(InstalationCheckConstants.UpdateIniMainKeyName, InstalationCheckConstants.AplicationVersionString);
             if (!version.Equals(versionFromIni))
             {
                 stringBuilder.AppendLine(InstallationCheckResources.UpdateIniVersionIsWrong);
             }
 
-            var pathFromIni = iniFile.Read("General", "AppDir");
+            var pathFromIni = iniFile.Read(InstalationCheckConstants.UpdateIniMainKeyName, InstalationCheckConstants.AppDirString);
             // AppDir must equal path exactly, including its trailing separator.
             if (!path.Equals(pathFromIni))
             {

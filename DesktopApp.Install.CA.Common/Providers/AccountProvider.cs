@@ -1,3 +1,4 @@
+using DesktopApp.Install.CA.Common.Constants;
 using DesktopApp.Install.CA.Common.Structs;
 using System;
 using System.Collections.ObjectModel;
@@ -25,18 +26,18 @@ namespace DesktopApp.Install.CA.Common.Providers
                 // as a parameter.
                 string password = new System.Net.NetworkCredential(string.Empty, securedPassword).Password; // retrieve password from secured password that belongs to user
 
-                if (account.Contains("\\"))
+                if (account.Contains(AccountProviderConstants.BackSlashString))
                 {
-                    if(context == "Machine")
+                    if(context == AccountProviderConstants.MachineString)
                     {
                         // For a machine account the domain part before the backslash is dropped,
                         // so "PC\bob" becomes "bob"; domain accounts keep the full name.
-                        account = account.Split('\\')[1];
+                        account = account.Split(AccountProviderConstants.BackSlashChar)[1];
                     }                    
                 }
 
                 Assembly ass = Assembly.GetExecutingAssembly();
-                string resource = "DesktopApp.Install.CA.Common.PSScripts.ValidateUser.ps1";
+                string resource = AccountProviderConstants.ScriptsPath + AccountProviderConstants.ValidateUserScript;
 
                 // GetManifestResourceStream returns null when the resource name does not match,
                 // and the StreamReader constructor then throws.
@@ -50,16 +51,16 @@ namespace DesktopApp.Install.CA.Common.Providers
 
                     PowerShellInstance.AddScript(psScript);
 
-                    PowerShellInstance.AddParameter("user", account);
-                    PowerShellInstance.AddParameter("pass", password);
-                    PowerShellInstance.AddParameter("context", context);
+                    PowerShellInstance.AddParameter(AccountProviderConstants.User, account);
+                    PowerShellInstance.AddParameter(AccountProviderConstants.Pass, password);
+                    PowerShellInstance.AddParameter(AccountProviderConstants.ContextString, context);
 
                     // Each AddStatement starts a new pipeline statement, so these commands run
                     // after the script instead of being piped its output.
                     PowerShellInstance.AddStatement();
-                    PowerShellInstance.AddCommand("Set-ExecutionPolicy").AddArgument("unrestricted").AddParameter("Scope", "Process");
+                    PowerShellInstance.AddCommand(AccountProviderConstants.SetExecutionPolicy).AddArgument(AccountProviderConstants.Unrestricted).AddParameter("Scope", "Process");
                     PowerShellInstance.AddStatement();
-                    PowerShellInstance.AddCommand("Set-Profile").AddArgument("NoProfile");
+                    PowerShellInstance.AddCommand(AccountProviderConstants.SetProfile).AddArgument(AccountProviderConstants.NoProfile);
                     PSOutput = PowerShellInstance.Invoke();
                     foreach (PSObject item in PSOutput)
                     {
@@ -67,7 +68,7 @@ namespace DesktopApp.Install.CA.Common.Providers
                         if (item != null)
                         {                            
                             // Only the first non-null item is examined; later output is ignored.
-                            return item.ToString() == "Yes";
+                            return item.ToString() == AccountProviderConstants.YesString;
                         }
                     }
                 }
@@ -84,7 +85,7 @@ namespace DesktopApp.Install.CA.Common.Providers
             // This blocks the calling thread for one second, since Thread.Sleep is not awaited.
             Thread.Sleep(TimeSpan.FromSeconds(1));
             Assembly ass = Assembly.GetExecutingAssembly();
-            string resource = "DesktopApp.Install.CA.Common.PSScripts.FindUsers.ps1";
+            string resource = AccountProviderConstants.ScriptsPath + AccountProviderConstants.FindUserScript;
             var usersResult = new ObservableCollection<UserInfoStruct>();
             int index = 0;
             using (Stream stream = ass.GetManifestResourceStream(resource))
@@ -95,11 +96,11 @@ namespace DesktopApp.Install.CA.Common.Providers
 
                 PowerShellInstance.AddScript(psScript);
 
-                PowerShellInstance.AddParameter("user", samAccountName);
+                PowerShellInstance.AddParameter(AccountProviderConstants.User, samAccountName);
                 PowerShellInstance.AddStatement();
-                PowerShellInstance.AddCommand("Set-ExecutionPolicy").AddArgument("unrestricted").AddParameter("Scope", "Process");
+                PowerShellInstance.AddCommand(AccountProviderConstants.SetExecutionPolicy).AddArgument(AccountProviderConstants.Unrestricted).AddParameter("Scope", "Process");
                 PowerShellInstance.AddStatement();
-                PowerShellInstance.AddCommand("Set-Profile").AddArgument("NoProfile");
+                PowerShellInstance.AddCommand(AccountProviderConstants.SetProfile).AddArgument(AccountProviderConstants.NoProfile);
                 // Invoke runs synchronously; only the script read above is awaited.
                 var PSOutput = PowerShellInstance.Invoke();
 
@@ -111,7 +112,7 @@ namespace DesktopApp.Install.CA.Common.Providers
                     {
                         // A name containing a backslash counts as a machine account and anything
                         // else as domain, e.g. "PC\bob" is Machine.
-                        string context = item.ToString().Contains("\\") ? "Machine" : "Domain";
+                        string context = item.ToString().Contains(AccountProviderConstants.BackSlashString) ? AccountProviderConstants.MachineString : AccountProviderConstants.DomainString;
                         // index++ numbers hits 0, 1, 2… in output order, skipping nulls.
                         usersResult.Add(new UserInfoStruct(item.ToString(), context, index++));
                     }

@@ -1,3 +1,4 @@
+using DesktopApp.Install.CA.Common.Constants;
 using DesktopApp.Install.CA.Common.Enums;
 using DesktopApp.Install.CA.Common.Helpers;
 using DesktopApp.Install.CA.Common.Structs;
@@ -20,7 +21,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
     {
         public static ActionResult Create(Session session)
         {
-            var appdir = session["APPDIR"];
+            var appdir = session[CustomActionsConstants.SessionAppDirString];
 
             // The component paths below are built by plain concatenation, so APPDIR must end with
             // a backslash.
@@ -29,14 +30,14 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
                 appdir += "\\";
             }
 
-            var clientInstallJson = appdir + "DatariosClient\\appsettings.install.json";
-            var serviceInstallJson = appdir + "DatariosService\\appsettings.install.json";
-            var notificationInstallJson = appdir + "DatariosNotification\\appsettings.install.json";
+            var clientInstallJson = appdir + InstalationCheckConstants.DatariosClientAppsettingInstallJsonPath;
+            var serviceInstallJson = appdir + InstalationCheckConstants.DatariosServiceAppsettingInstallJsonPath;
+            var notificationInstallJson = appdir + InstalationCheckConstants.DatariosNotificationAppsettingInstallJsonPath;
 
             try
             {
-                var installProp = session["RBGROUP_INSTAL_PROP"];
-                var advancedProp = session["RBGROUP_ADVANCED_PROP"];
+                var installProp = session[CustomActionsConstants.SessionInstallProp];
+                var advancedProp = session[CustomActionsConstants.SessionAdvancedInstallProp];
                 var properInstallProp = InstallPropertiesProcessingHelper.GetInstallProp(installProp, advancedProp);
 
                 // An installation type that does not parse fails the action before any file is
@@ -46,11 +47,11 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
                     return ActionResult.Failure;
                 }
 
-                var serverPort = session["PORT_SERVER"];
-                var serverIp = session["IP_SERVER"];
-                var appDataPath = session["APP_DATA_PATH"];
-                var appDataOnUncFolder = session["APP_DATA_PATH_IS_SHARED_B"];
-                var datariosServiceDataFolder = session["DATARIOS_SERVICE_DATA_FOLDER"];
+                var serverPort = session[CustomActionsConstants.SessionPort];
+                var serverIp = session[CustomActionsConstants.SessionIP];
+                var appDataPath = session[CustomActionsConstants.SessionAppDataPath];
+                var appDataOnUncFolder = session[CustomActionsConstants.SessionAppDataPathIsShared];
+                var datariosServiceDataFolder = session[CustomActionsConstants.SessionUncDatariosAppDataPath];
 
                 var serverAppSettings = new ServerAppSettingStruct(serverPort, serverIp, datariosServiceDataFolder);
                 var serverClientAppSettings = new ServerClientAppSettingStruct(serverPort, serverIp, appDataPath, appDataOnUncFolder);
@@ -68,29 +69,29 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
                 // three files.
                 if (typeOfInstallation.ToString() != TypeOfInstallationEnum.Client.ToString())
                 {
-                    File.WriteAllText(appdir + "DatariosService\\appsettings.install.json", JsonConvert.SerializeObject(structForFileCreation), Encoding.UTF8);
+                    File.WriteAllText(appdir + InstalationCheckConstants.DatariosServiceAppsettingInstallJsonPath, JsonConvert.SerializeObject(structForFileCreation), Encoding.UTF8);
                 }
 
                 if (typeOfInstallation.ToString() != TypeOfInstallationEnum.Server.ToString())
                 {
-                    File.WriteAllText(appdir + "DatariosClient\\appsettings.install.json", JsonConvert.SerializeObject(structForFileCreation), Encoding.UTF8);
-                    File.WriteAllText(appdir + "DatariosNotification\\appsettings.install.json", JsonConvert.SerializeObject(structForFileCreation), Encoding.UTF8);
+                    File.WriteAllText(appdir + InstalationCheckConstants.DatariosClientAppsettingInstallJsonPath, JsonConvert.SerializeObject(structForFileCreation), Encoding.UTF8);
+                    File.WriteAllText(appdir + InstalationCheckConstants.DatariosNotificationAppsettingInstallJsonPath, JsonConvert.SerializeObject(structForFileCreation), Encoding.UTF8);
                 }
 
                 // The folders of the components that the type leaves out are removed with whatever
                 // files they still hold.
                 if (typeOfInstallation.ToString() == TypeOfInstallationEnum.Server.ToString())
                 {
-                    if (Directory.Exists(appdir + "DatariosClient"))
-                        Directory.Delete(appdir + "DatariosClient", true);
+                    if (Directory.Exists(appdir + InstalationCheckConstants.DatariosClientExe))
+                        Directory.Delete(appdir + InstalationCheckConstants.DatariosClientExe, true);
 
-                    if (Directory.Exists(appdir + "DatariosNotification"))
-                        Directory.Delete(appdir + "DatariosNotification", true);
+                    if (Directory.Exists(appdir + InstalationCheckConstants.DatariosNotificationExe))
+                        Directory.Delete(appdir + InstalationCheckConstants.DatariosNotificationExe, true);
                 }
 
-                if (typeOfInstallation.ToString() == TypeOfInstallationEnum.Client.ToString() && Directory.Exists(appdir + "DatariosService"))
+                if (typeOfInstallation.ToString() == TypeOfInstallationEnum.Client.ToString() && Directory.Exists(appdir + InstalationCheckConstants.DatariosServiceExe))
                 {
-                    Directory.Delete(appdir + "DatariosService", true);
+                    Directory.Delete(appdir + InstalationCheckConstants.DatariosServiceExe, true);
                 }
 
 

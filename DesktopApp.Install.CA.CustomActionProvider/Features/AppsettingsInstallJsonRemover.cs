@@ -1,3 +1,4 @@
+using DesktopApp.Install.CA.Common.Constants;
 using Microsoft.Deployment.WindowsInstaller;
 
 using System;
@@ -14,12 +15,12 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
         {
             try
             {
-                var basicAppdir = session["APPDIR"];
+                var basicAppdir = session[CustomActionsConstants.SessionAppDirString];
                 // Unlike the creator, no backslash is added here, so APPDIR must already end with
                 // one or the paths are wrong.
-                var clientInstallJson = basicAppdir + "DatariosClient\\appsettings.install.json";
-                var serviceInstallJson = basicAppdir + "DatariosService\\appsettings.install.json";
-                var notificationInstallJson = basicAppdir + "DatariosNotification\\appsettings.install.json";
+                var clientInstallJson = basicAppdir + InstalationCheckConstants.DatariosClientAppsettingInstallJsonPath;
+                var serviceInstallJson = basicAppdir + InstalationCheckConstants.DatariosServiceAppsettingInstallJsonPath;
+                var notificationInstallJson = basicAppdir + InstalationCheckConstants.DatariosNotificationAppsettingInstallJsonPath;
 
 
                 TryDeleteFile(clientInstallJson);

@@ -2,6 +2,7 @@ using DevExpress.Mvvm;
 
 using DevExpress.Xpf.Core;
 
+using DesktopApp.Install.CA.Common.Constants;
 using DesktopApp.Install.CA.Common.Helpers;
 using DesktopApp.Install.CA.Common.Resources;
 
@@ -29,8 +30,8 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
 
         internal static ActionResult Ask(Session session)
         {
-            path = session["APP_DATA_PATH"];
-            originalPath = session["ORIGINAL_CLIENT_APP_DATA_PATH"];
+            path = session[CustomActionsConstants.SessionAppDataPath];
+            originalPath = session[CustomActionsConstants.SessionOriginalClientAppDataPath];
 
             // The path is unchanged from the original, so the user is asked before browsing; a
             // path that already differs goes straight to the folder picker.
@@ -47,7 +48,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
             // helper waiting for the dialog thread to finish.
             if (change)
             {
-                session["APP_DATA_PATH"] = path;
+                session[CustomActionsConstants.SessionAppDataPath] = path;
             }
 
             return ActionResult.Success;
@@ -87,7 +88,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
             catch (Exception e)
             {
                 Directory.CreateDirectory("C:\\temp");
-                using (var sw = File.AppendText("C:\\temp\\DatariosError.txt"))
+                using (var sw = File.AppendText(CustomActionsConstants.DatariosErrorFilePath))
                 {
                     sw.WriteLine(e);
                 }

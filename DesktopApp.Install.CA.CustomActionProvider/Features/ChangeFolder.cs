@@ -1,3 +1,4 @@
+using DesktopApp.Install.CA.Common.Constants;
 using DesktopApp.Install.CA.Common.Helpers;
 using DesktopApp.Install.CA.Common.Resources;
 using Microsoft.Deployment.WindowsInstaller;
@@ -39,8 +40,8 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
         {
             // The selected path and the original path are passed to the dialog threads through
             // static fields.
-            path = session["DATARIOS_SERVICE_DATA_FOLDER"];
-            originalPath = session["ORIGINAL_DATARIOS_SERVICE_DATA_FOLDER"];
+            path = session[CustomActionsConstants.SessionUncDatariosAppDataPath];
+            originalPath = session[CustomActionsConstants.SessionOriginalUncDatariosAppDataPath];
 
             // If the folder still equals the original, the user is first asked whether to change
             // it. Otherwise the folder picker opens directly.
@@ -57,7 +58,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
             // them to finish before they are read here.
             if (change)
             {
-                session["DATARIOS_SERVICE_DATA_FOLDER"] = path;
+                session[CustomActionsConstants.SessionUncDatariosAppDataPath] = path;
             }
 
             return ActionResult.Success;
@@ -109,7 +110,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
             {
                 Directory.CreateDirectory(@"C:\temp");
                 using (StreamWriter writer =
-                        File.AppendText(@"C:\temp\DatariosError.txt"))
+                        File.AppendText(CustomActionsConstants.DatariosErrorFilePath))
                 {
                     writer.WriteLine(e);
                 }

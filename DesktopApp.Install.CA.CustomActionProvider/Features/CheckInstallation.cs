@@ -1,3 +1,4 @@
+using DesktopApp.Install.CA.Common.Constants;
 using DesktopApp.Install.CA.Common.Enums;
 using DesktopApp.Install.CA.Common.Helpers;
 using DesktopApp.Install.CA.Common.Resources;
@@ -22,19 +23,19 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
         /// Fixed folder used only for the exception log, since the configured log folder may be the
         /// thing that failed.
         /// </summary>
-        const string ProgramDataLogPath = @"C:\ProgramData\RensaRex\Datarios\Log";
+        const string ProgramDataLogPath = CustomActionsConstants.LogDir;
 
         internal static ActionResult CheckInstallationLog(Session session)
         {
             try
             {
-                var appDir = session["APPDIR"];
-                var datariosServiceDataFolder = session["DATARIOS_SERVICE_DATA_FOLDER"];
+                var appDir = session[CustomActionsConstants.SessionAppDirString];
+                var datariosServiceDataFolder = session[CustomActionsConstants.SessionUncDatariosAppDataPath];
 
-                var installProp = session["RBGROUP_INSTAL_PROP"];
-                var advancedProp = session["RBGROUP_ADVANCED_PROP"];
+                var installProp = session[CustomActionsConstants.SessionInstallProp];
+                var advancedProp = session[CustomActionsConstants.SessionAdvancedInstallProp];
                 var properInstallProp = InstallPropertiesProcessingHelper.GetInstallProp(installProp, advancedProp);
-                var installProcessProperty = session["INSTALL_PROCESS"];
+                var installProcessProperty = session[CustomActionsConstants.SessionInstallationProcess];
 
                 // Both the installation type and the process property must parse; if either does
                 // not, the action fails with no log written.
@@ -48,13 +49,13 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
                     return ActionResult.Failure;
                 }
 
-                var datariosVersion = session["ProductVersion"];
-                var user = session["USER_NAME"];
+                var datariosVersion = session[CustomActionsConstants.SessionProductVersion];
+                var user = session[CustomActionsConstants.SessionUserName];
 
-                var cloudClientUrl = session["CLOUD_API_CLIENT_URL"];
-                var cloudClientPageSize = session["CLOUD_API_CLIENT_PAGESIZE"];
-                var cloudNotificationUrl = session["CLOUD_NOTIFICATION_API_URL"];
-                var cloudEventHubUrl = session["CLOUD_NOTIFICATION_EVENT_HUB_URL"];
+                var cloudClientUrl = session[CustomActionsConstants.SessionCloudApiClientUrl];
+                var cloudClientPageSize = session[CustomActionsConstants.SessionCloudApiClientPageSize];
+                var cloudNotificationUrl = session[CustomActionsConstants.SessionCloudNotificationApiUrl];
+                var cloudEventHubUrl = session[CustomActionsConstants.SessionCloudNotificationEventHubUrl];
 
                 var installation = new InstallationChecker(cloudClientUrl, cloudClientPageSize, cloudNotificationUrl, cloudEventHubUrl);
 
@@ -266,7 +267,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
         /// Each report line is prefixed with a double vertical bar and two spaces, which forms the
         /// left border of the box.
         /// </summary>
-        private static void WriteLineToBorder(ref StringBuilder output, string text, string borderChar = "║  ")
+        private static void WriteLineToBorder(ref StringBuilder output, string text, string borderChar = CustomActionsConstants.BorderCharacter)
         {
             output.AppendLine(borderChar + text);
         }

@@ -1,3 +1,4 @@
+using DesktopApp.Install.CA.Common.Constants;
 using DesktopApp.Install.CA.Common.Helpers;
 using Microsoft.Deployment.WindowsInstaller;
 using System.Threading;
@@ -18,13 +19,13 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
         {
             // Both the property read here and the normalised path written back at the end use
             // APP_DATA_PATH, so running this action again on its own output gives the same value.
-            string path = session["APP_DATA_PATH"];
+            string path = session[CustomActionsConstants.SessionAppDataPath];
 
             // A null or empty path is marked as correct without checking or normalising it, and
             // APP_DATA_PATH stays unchanged.
             if (string.IsNullOrEmpty(path))
             {
-                session["CLIENT_APP_DATA_FOLDER_CORRECTION"] = "Yes";
+                session[CustomActionsConstants.SessionClientDataFolderCorrection] = CustomActionsConstants.IsValid;
                 return ActionResult.Success;
             }
 
@@ -40,7 +41,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
                 path = path.TrimEnd('\\');
             } while (path.EndsWith("\\"));
 
-            string correct = "No";
+            string correct = CustomActionsConstants.IsInValid;
             // The helper may set correct through the ref argument; it starts as "No", so the flag
             // stays "No" unless the helper sets it.
             if (!FolderCorrectnessHelper.IsCorrect(path, ref correct))
@@ -51,7 +52,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
                 .StartDialogAsync(new Thread(() => WarnUser(path)));
             }
 
-            session["CLIENT_APP_DATA_FOLDER_CORRECTION"] = correct;
+            session[CustomActionsConstants.SessionClientDataFolderCorrection] = correct;
 
             // Exactly one trailing backslash is kept, so "C:\Data" is stored as "C:\Data\".
             if (!path.EndsWith("\\"))
@@ -59,7 +60,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
                 path += "\\";
             }
 
-            session["APP_DATA_PATH"] = path;
+            session[CustomActionsConstants.SessionAppDataPath] = path;
 
             return ActionResult.Success;
         }

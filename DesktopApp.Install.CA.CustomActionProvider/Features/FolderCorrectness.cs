@@ -1,3 +1,4 @@
+using DesktopApp.Install.CA.Common.Constants;
 using DesktopApp.Install.CA.Common.Helpers;
 using Microsoft.Deployment.WindowsInstaller;
 using System.Threading;
@@ -18,7 +19,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
         {
             // There is no null or empty check here as there is for APP_DATA_PATH, so an unset
             // property fails at Contains.
-            string path = session["DATARIOS_SERVICE_DATA_FOLDER"];
+            string path = session[CustomActionsConstants.SessionUncDatariosAppDataPath];
 
             if (path.Contains("/"))
             {
@@ -32,14 +33,14 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
                 path = path.TrimEnd('\\');
             } while (path.EndsWith("\\"));
 
-            string correct = "No";
+            string correct = CustomActionsConstants.IsInValid;
             // correct starts as "No" and changes only if the helper sets it through ref.
             if (!FolderCorrectnessHelper.IsCorrect(path, ref correct))
             {
                 DialogOpenerHelper
                 .StartDialogAsync(new Thread(() => WarnUser(path)));
             }
-            session["SERVICE_DATA_FOLDER_CORRECTION"] = correct;
+            session[CustomActionsConstants.SessionServiceDataFolderCorrection] = correct;
 
             // The stored value always ends with a single backslash. UpdatesCleaner relies on this
             // when it appends "Updates" directly.
@@ -48,7 +49,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
                 path += "\\";
             }
 
-            session["DATARIOS_SERVICE_DATA_FOLDER"] = path;
+            session[CustomActionsConstants.SessionUncDatariosAppDataPath] = path;
 
             return ActionResult.Success;
         }

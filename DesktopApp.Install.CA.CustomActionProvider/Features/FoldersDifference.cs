@@ -1,3 +1,4 @@
+using DesktopApp.Install.CA.Common.Constants;
 using DesktopApp.Install.CA.Common.Helpers;
 using Microsoft.Deployment.WindowsInstaller;
 using System.Threading;
@@ -19,24 +20,24 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
         public static ActionResult Check(Session session)
         {
             // Windows paths ignore letter case, and a trailing backslash names the same folder.
-            string appPath = session["APPDIR"];
-            string path = session["DATARIOS_SERVICE_DATA_FOLDER"];
+            string appPath = session[CustomActionsConstants.SessionAppDirString];
+            string path = session[CustomActionsConstants.SessionUncDatariosAppDataPath];
 
             string correct = string.Empty;
 
             if (!appPath.TrimEnd('\\').Equals(path.TrimEnd('\\'), System.StringComparison.OrdinalIgnoreCase))
             {
-                correct = "Yes";
+                correct = CustomActionsConstants.IsValid;
             }
             else
             {
                 // FOLDERS_ARE_DIFFERENT is set to "No" once the warning has been closed.
                 DialogOpenerHelper.StartDialogAsync(new Thread(WarnUser));
-                correct = "No";
+                correct = CustomActionsConstants.IsInValid;
             }
 
             // The flag is always "Yes" or "No", because both branches assign it.
-            session["FOLDERS_ARE_DIFFERENT"] = correct;
+            session[CustomActionsConstants.SessionFoldersDifference] = correct;
 
             return ActionResult.Success;
         }

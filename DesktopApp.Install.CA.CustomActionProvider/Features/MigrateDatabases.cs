@@ -1,3 +1,4 @@
+using DesktopApp.Install.CA.Common.Constants;
 using DesktopApp.Install.CA.Common.Helpers;
 using DesktopApp.Install.CA.Gui.DatabaseMigration.Views;
 using Microsoft.Deployment.WindowsInstaller;
@@ -33,8 +34,8 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
             {
                 // Both paths are kept in static fields because the thread entry point passed to
                 // Thread takes no parameters. They must be set before the thread starts.
-                oldPath = session["ORIGINAL_DATARIOS_SERVICE_DATA_FOLDER"];
-                newPath = session["DATARIOS_SERVICE_DATA_FOLDER"];
+                oldPath = session[CustomActionsConstants.SessionOriginalUncDatariosAppDataPath];
+                newPath = session[CustomActionsConstants.SessionUncDatariosAppDataPath];
                 // The action returns Success once the dialog has been closed.
                 DialogOpenerHelper.StartDialogAsync(new Thread(OpenMigrationDialog));
 
@@ -71,7 +72,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
                 // rethrown, because an unhandled exception there would end the installer process.
                 Directory.CreateDirectory(@"C:\temp");
                 using (StreamWriter writer =
-                        File.AppendText(@"C:\temp\DatariosError.txt"))
+                        File.AppendText(CustomActionsConstants.DatariosErrorFilePath))
                 {
                     writer.WriteLine(e);
                 }

@@ -1,3 +1,4 @@
+using DesktopApp.Install.CA.Common.Constants;
 using Microsoft.Deployment.WindowsInstaller;
 using System.IO;
 
@@ -17,8 +18,8 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
         {
             // This relies on the property already ending with a backslash. For example, "D:\Svc\"
             // becomes "D:\Svc\Updates".
-            string path = session["DATARIOS_SERVICE_DATA_FOLDER"] + "Updates";
-            string actualVersion = session["ProductVersion"];
+            string path = session[CustomActionsConstants.SessionUncDatariosAppDataPath] + "Updates";
+            string actualVersion = session[CustomActionsConstants.SessionProductVersion];
 
             try
             {
@@ -49,7 +50,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
             catch (System.Exception e)
             {
                 using (StreamWriter writer =
-                        File.AppendText(@"C:\temp\DatariosError.txt"))
+                        File.AppendText(CustomActionsConstants.DatariosErrorFilePath))
                 {
                     writer.WriteLine(e);
                 }

@@ -1,3 +1,4 @@
+using DesktopApp.Install.CA.Common.Constants;
 using DesktopApp.Install.CA.Common.Helpers;
 using DesktopApp.Install.CA.Common.Resources;
 using DesktopApp.Install.CA.Gui.AccountVerification.ViewModels;
@@ -34,7 +35,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
         /// <summary>
         /// Validovaný účet.
         /// </summary>
-        private static string validated = "No";
+        private static string validated = CustomActionsConstants.IsInValid;
 
         /// <summary>
         /// Text zobrazený v tlačítku.
@@ -50,18 +51,18 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
         {
             // If the property is anything other than exactly "true", automatic validation is
             // switched off.
-            if (!session["AUTOMATICLY_VALIDATED"].ToString().Equals("true"))
+            if (!session[CustomActionsConstants.SessionAutomaticlyValidated].ToString().Equals("true"))
             {
                 automaticlyValidated = false;
             }
 
             try
             {
-                account = session["USER_NAME"];
+                account = session[CustomActionsConstants.SessionUserName];
 
-                if (account.Contains("\\"))
+                if (account.Contains(CustomActionsConstants.BackSlashString))
                 {
-                    account = account.Split('\\')[1];
+                    account = account.Split(CustomActionsConstants.BackSlashChar)[1];
                 }
 
                 // StartDialogAsync waits for the dialog, so the session writes below carry its
@@ -74,8 +75,8 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
                 {
                     account = string.Empty;
                 }
-                else if (!account.Contains("\\") && 
-                        !account.Contains("@") && 
+                else if (!account.Contains(CustomActionsConstants.BackSlashString) && 
+                        !account.Contains(CustomActionsConstants.AtSign) && 
                         account.Length > 0)
                 {
                     account = $"{domainName}\\{account}";
@@ -87,20 +88,20 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
                     AccountVerificationGuiResources.VerifyString
                     : AccountVerificationGuiResources.ChooseString;
 
-                session["USER_NAME"] = account;
-                session["USER_PASSWORD"] = password;
-                session["USER_VALIDATED"] = validated;
-                session["CHOOSE_OR_VALIDATE_BUTTON"] = buttonText;
+                session[CustomActionsConstants.SessionUserName] = account;
+                session[CustomActionsConstants.SessionPassword] = password;
+                session[CustomActionsConstants.SessionUserValidated] = validated;
+                session[CustomActionsConstants.SessionButtonText] = buttonText;
                 // The property is written back in lower case, because the check above compares
                 // against lowercase "true".
-                session["AUTOMATICLY_VALIDATED"] = automaticlyValidated.ToString().ToLower();
+                session[CustomActionsConstants.SessionAutomaticlyValidated] = automaticlyValidated.ToString().ToLower();
 
                 return ActionResult.Success;
             }
             catch (Exception e)
             {
                 using (StreamWriter writer =
-                        File.AppendText(@"C:\temp\DatariosError.txt"))
+                        File.AppendText(CustomActionsConstants.DatariosErrorFilePath))
                 {
                     writer.WriteLine(e);
                 }
@@ -167,13 +168,13 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
                 account = vm.SelectedUser;
                 automaticlyValidated = !vm.CustomValidation;
 
-                validated = "Yes";
+                validated = CustomActionsConstants.IsValid;
             }
             catch (Exception e)
             {
                 Directory.CreateDirectory(@"C:\temp");
                 using (StreamWriter writer =
-                        File.AppendText(@"C:\temp\DatariosError.txt"))
+                        File.AppendText(CustomActionsConstants.DatariosErrorFilePath))
                 {
                     writer.WriteLine(e);
                 }
@@ -189,7 +190,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
             // an empty string.
             account = null;
             password = null;
-            validated = "No";
+            validated = CustomActionsConstants.IsInValid;
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
+using DesktopApp.Install.CA.Common.Constants;
 using DesktopApp.Install.CA.Common.Providers;
 using DesktopApp.Install.CA.Common.Resources;
 using DesktopApp.Install.CA.Common.Structs;
@@ -95,12 +96,12 @@ namespace DesktopApp.Install.CA.Gui.AccountVerification.ViewModels {
                     // A typed account without a backslash or an at sign is not in a domain format;
                     // null tells the caller to show the format message. A search result is checked
                     // in its own context, even when its name is the one typed.
-                    if(CustomValidation && !account.Contains(@"\") && !account.Contains("@")) {
+                    if(CustomValidation && !account.Contains(AccountProviderConstants.BackSlashString) && !account.Contains(AccountProviderConstants.AtSign)) {
                         IsValid = null;
                         return IsValid;
                     }
 
-                    string domain = CustomValidation ? "Domain" : Users[SelectedIndexOfUser].Context;
+                    string domain = CustomValidation ? AccountProviderConstants.DomainString : Users[SelectedIndexOfUser].Context;
 
                     IsValid = AccountProvider.IsValid(account, SecurePassword, domain);
 
@@ -248,11 +249,11 @@ namespace DesktopApp.Install.CA.Gui.AccountVerification.ViewModels {
 
             string result = account;
 
-            if(result.Contains(@"\"))
-                result = result.Split(new[] { '\\' })[1];
+            if(result.Contains(AccountProviderConstants.BackSlashString))
+                result = result.Split(new[] { AccountProviderConstants.BackSlashChar })[1];
 
-            if(result.Contains("@"))
-                result = result.Split(new[] { '@' })[0];
+            if(result.Contains(AccountProviderConstants.AtSign))
+                result = result.Split(new[] { AccountProviderConstants.AtSignChar })[0];
 
             return result;
         }
