@@ -79,34 +79,34 @@ namespace DesktopApp.Install.CA.InstallationCheck
             // backslash, as in "C:\\App\\" + "DatariosClient".
             switch (Installation.TypeOfInstallation)
             {
-                // The client appsettings.json is read twice in this case. The second read (line
-                // 70) replaces the first. ServerAppSettings and ServerAppSettingsInstall stay null
-                // here.
-                case var newVersionInstall when newVersionInstall == TypeOfInstallationEnum.Client:
-                    ClientAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + InstalationCheckConstants.DatariosClientAppsettingInstallJsonPath);
-                    TrayCenterAppAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + InstalationCheckConstants.DatariosNotificationAppsettingInstallJsonPath);
-                    ClientAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + InstalationCheckConstants.DatariosClientAppsettingJsonPath);
+                // The client appsettings.json is read twice in this case. The second read replaces
+                // the first. ServerAppSettings and ServerAppSettingsInstall stay null here.
+                case TypeOfInstallationEnum.Client:
+                    ClientAppSettingsInstall = ReadJsonComponent<AppsettingsInstallJson>(Installation.AppDir + InstalationCheckConstants.DatariosClientAppsettingInstallJsonPath);
+                    TrayCenterAppAppSettingsInstall = ReadJsonComponent<AppsettingsInstallJson>(Installation.AppDir + InstalationCheckConstants.DatariosNotificationAppsettingInstallJsonPath);
+                    ClientAppSettings = ReadJsonComponent<AppsettingsJson>(Installation.AppDir + InstalationCheckConstants.DatariosClientAppsettingJsonPath);
                     Installation.ClientExeFiles = Installation.ClientExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetExeFilesScriptPath, new string[] { InstalationCheckConstants.PathParam, Installation.AppDir + InstalationCheckConstants.DatariosClientExe }), Installation.AppDir + InstalationCheckConstants.DatariosClientExe);
                     Installation.NotificationExeFiles = Installation.NotificationExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetExeFilesScriptPath, new string[] { InstalationCheckConstants.PathParam, Installation.AppDir + InstalationCheckConstants.DatariosNotificationExe }), Installation.AppDir + InstalationCheckConstants.DatariosNotificationExe);
-                    ClientAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + InstalationCheckConstants.DatariosClientAppsettingJsonPath);
-                    NotificationAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + InstalationCheckConstants.DatariosNotificationAppsettingJsonPath);
+                    ClientAppSettings = ReadJsonComponent<AppsettingsJson>(Installation.AppDir + InstalationCheckConstants.DatariosClientAppsettingJsonPath);
+                    NotificationAppSettings = ReadJsonComponent<AppsettingsJson>(Installation.AppDir + InstalationCheckConstants.DatariosNotificationAppsettingJsonPath);
                     break;
                 // Only service files are loaded here. Client and notification properties stay
                 // null, so their checks fail through the catch blocks.
-                case var serverInstall when serverInstall == TypeOfInstallationEnum.Server:
-                    ServerAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + InstalationCheckConstants.DatariosServiceAppsettingInstallJsonPath);
+                case TypeOfInstallationEnum.Server:
+                    ServerAppSettingsInstall = ReadJsonComponent<AppsettingsInstallJson>(Installation.AppDir + InstalationCheckConstants.DatariosServiceAppsettingInstallJsonPath);
                     Installation.ServiceExeFiles = Installation.ServiceExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetExeFilesScriptPath, new string[] { InstalationCheckConstants.PathParam, Installation.AppDir + InstalationCheckConstants.DatariosServiceExe }), Installation.AppDir + InstalationCheckConstants.DatariosServiceExe);
-                    ServerAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + InstalationCheckConstants.DatariosServiceAppsettingJsonPath);
+                    ServerAppSettings = ReadJsonComponent<AppsettingsJson>(Installation.AppDir + InstalationCheckConstants.DatariosServiceAppsettingJsonPath);
 
                     break;
-                case var allInstall when allInstall == TypeOfInstallationEnum.Typical || allInstall == TypeOfInstallationEnum.Hybrid:
+                case TypeOfInstallationEnum.Typical:
+                case TypeOfInstallationEnum.Hybrid:
 
-                    ClientAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + InstalationCheckConstants.DatariosClientAppsettingInstallJsonPath);
-                    TrayCenterAppAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + InstalationCheckConstants.DatariosNotificationAppsettingInstallJsonPath);
-                    ServerAppSettingsInstall = IniComponent<AppsettingsInstallJson>(Installation.AppDir + InstalationCheckConstants.DatariosServiceAppsettingInstallJsonPath);
-                    ClientAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + InstalationCheckConstants.DatariosClientAppsettingJsonPath);
-                    NotificationAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + InstalationCheckConstants.DatariosNotificationAppsettingJsonPath);
-                    ServerAppSettings = IniComponent<AppsettingsJson>(Installation.AppDir + InstalationCheckConstants.DatariosServiceAppsettingJsonPath);
+                    ClientAppSettingsInstall = ReadJsonComponent<AppsettingsInstallJson>(Installation.AppDir + InstalationCheckConstants.DatariosClientAppsettingInstallJsonPath);
+                    TrayCenterAppAppSettingsInstall = ReadJsonComponent<AppsettingsInstallJson>(Installation.AppDir + InstalationCheckConstants.DatariosNotificationAppsettingInstallJsonPath);
+                    ServerAppSettingsInstall = ReadJsonComponent<AppsettingsInstallJson>(Installation.AppDir + InstalationCheckConstants.DatariosServiceAppsettingInstallJsonPath);
+                    ClientAppSettings = ReadJsonComponent<AppsettingsJson>(Installation.AppDir + InstalationCheckConstants.DatariosClientAppsettingJsonPath);
+                    NotificationAppSettings = ReadJsonComponent<AppsettingsJson>(Installation.AppDir + InstalationCheckConstants.DatariosNotificationAppsettingJsonPath);
+                    ServerAppSettings = ReadJsonComponent<AppsettingsJson>(Installation.AppDir + InstalationCheckConstants.DatariosServiceAppsettingJsonPath);
                     Installation.ClientExeFiles = Installation.ClientExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetExeFilesScriptPath, new string[] { InstalationCheckConstants.PathParam, Installation.AppDir + InstalationCheckConstants.DatariosClientExe }), Installation.AppDir + InstalationCheckConstants.DatariosClientExe);
                     Installation.NotificationExeFiles = Installation.NotificationExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetExeFilesScriptPath, new string[] { InstalationCheckConstants.PathParam, Installation.AppDir + InstalationCheckConstants.DatariosNotificationExe }), Installation.AppDir + InstalationCheckConstants.DatariosNotificationExe);
                     Installation.ServiceExeFiles = Installation.ServiceExeFiles.ConvertExeFilesToList(GetPropertyHelper.GetPropertyFromPSScript(InstalationCheckConstants.GetExeFilesScriptPath, new string[] { InstalationCheckConstants.PathParam, Installation.AppDir + InstalationCheckConstants.DatariosServiceExe }), Installation.AppDir + InstalationCheckConstants.DatariosServiceExe);
@@ -235,7 +235,7 @@ namespace DesktopApp.Install.CA.InstallationCheck
                 if (ExeFilesSignatureHelper.SignatureOfExesInDirectoryCheck(Installation.DatariosExeFiles, out string errorText))
                     return new OperationResult(true, string.Empty);
 
-                return new OperationResult(false, errorText.ToString());
+                return new OperationResult(false, errorText);
             }
             catch (Exception ex)
             {
@@ -250,7 +250,7 @@ namespace DesktopApp.Install.CA.InstallationCheck
                 if (ExeFilesSignatureHelper.SignatureOfExesInDirectoryCheck(Installation.ClientExeFiles, out string errorText))
                     return new OperationResult(true, string.Empty);
 
-                return new OperationResult(false, errorText.ToString());
+                return new OperationResult(false, errorText);
             }
             catch (Exception ex)
             {
@@ -265,7 +265,7 @@ namespace DesktopApp.Install.CA.InstallationCheck
                 if (ExeFilesSignatureHelper.SignatureOfExesInDirectoryCheck(Installation.NotificationExeFiles, out string errorText))
                     return new OperationResult(true, string.Empty);
 
-                return new OperationResult(false, errorText.ToString());
+                return new OperationResult(false, errorText);
 
             }
             catch (Exception ex)
@@ -281,7 +281,7 @@ namespace DesktopApp.Install.CA.InstallationCheck
                 if (ExeFilesSignatureHelper.SignatureOfExesInDirectoryCheck(Installation.ServiceExeFiles, out string errorText))
                     return new OperationResult(true, string.Empty);
 
-                return new OperationResult(false, errorText.ToString());
+                return new OperationResult(false, errorText);
 
             }
             catch (Exception ex)
@@ -294,7 +294,7 @@ namespace DesktopApp.Install.CA.InstallationCheck
         /// Reads a file as UTF-8 and deserializes it into T. A missing or malformed file throws out
         /// of Init, so one bad component file stops all later loading.
         /// </summary>
-        private T IniComponent<T>(string path)
+        private T ReadJsonComponent<T>(string path)
         {
             try
             {

@@ -48,11 +48,11 @@ namespace DesktopApp.Install.CA.Common.Helpers
                         VerificationFlags = X509VerificationFlags.NoFlag
                     }
                 };
-                bool rcb = checkChain.Build(fileCertificate);
+                bool chainIsValid = checkChain.Build(fileCertificate);
                 // A file passes only if the chain builds, the file still matches its signature and
                 // the certificate serial matches the expected value exactly, as an ordinal string
                 // comparison.
-                if (!(fileCertificate.SerialNumber != null && rcb && FileMatchesSignature(file) && fileCertificate.SerialNumber.Equals(InstalationCheckConstants.CertificateSerialNumber)))
+                if (!(fileCertificate.SerialNumber != null && chainIsValid && FileMatchesSignature(file) && fileCertificate.SerialNumber.Equals(InstalationCheckConstants.CertificateSerialNumber)))
                 {
                     errorSentences.AppendLine(InstallationCheckResources.CertificateError +" "+ file + " - " +
                                               InstallationCheckResources.ExpectedCertificateSerialNumber + " " + InstalationCheckConstants.CertificateSerialNumber + ", " +

@@ -18,37 +18,36 @@ namespace DesktopApp.Install.CA.Common.Helpers
         public static string GetPropertyFromPSScript(string pathToScript, params object[] parametres)
         {
             var assembly = Assembly.GetExecutingAssembly();
-            var resourceName = pathToScript;
 
             try
             {
                 // pathToScript is a manifest resource name, not a file path.
-                using (Stream stream = assembly.GetManifestResourceStream(resourceName))
+                using (Stream stream = assembly.GetManifestResourceStream(pathToScript))
                 using (StreamReader reader = new StreamReader(stream))
-                using (PowerShell result = PowerShell.Create())
+                using (PowerShell powerShell = PowerShell.Create())
                 {
                     string script = reader.ReadToEnd();
                     var stringResult = new System.Text.StringBuilder();
 
-                    result.AddScript(script);
+                    powerShell.AddScript(script);
                     // Parameters come in name/value pairs: i is advanced inside the call to read
                     // the value. An odd trailing name throws and stops the loop.
                     for (int i = 0; i < parametres.Length; i++)
                     {
                         try
                         {
-                            result.AddStatement().AddParameter(parametres[i].ToString(), parametres[++i].ToString());
+                            powerShell.AddStatement().AddParameter(parametres[i].ToString(), parametres[++i].ToString());
                         }
                         catch
                         {
                             break;
                         }
                     }
-                    result.AddStatement();
+                    powerShell.AddStatement();
                     // This is added as a separate statement after the script and parameters, so it
                     // runs after them; its scope is this process alone, so the machine's policy stays.
-                    result.AddCommand(InstalationCheckConstants.SetExecutionPolicy).AddArgument(InstalationCheckConstants.UnrestrictedMode).AddParameter("Scope", "Process");
-                    foreach (var resultProperty in result.Invoke())
+                    powerShell.AddCommand(InstalationCheckConstants.SetExecutionPolicy).AddArgument(InstalationCheckConstants.UnrestrictedMode).AddParameter("Scope", "Process");
+                    foreach (var resultProperty in powerShell.Invoke())
                     {
                         stringResult.AppendLine($"{resultProperty}");
                     }

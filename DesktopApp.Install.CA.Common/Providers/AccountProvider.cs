@@ -36,12 +36,12 @@ namespace DesktopApp.Install.CA.Common.Providers
                     }                    
                 }
 
-                Assembly ass = Assembly.GetExecutingAssembly();
+                Assembly assembly = Assembly.GetExecutingAssembly();
                 string resource = AccountProviderConstants.ScriptsPath + AccountProviderConstants.ValidateUserScript;
 
                 // GetManifestResourceStream returns null when the resource name does not match,
                 // and the StreamReader constructor then throws.
-                using (Stream stream = ass.GetManifestResourceStream(resource))
+                using (Stream stream = assembly.GetManifestResourceStream(resource))
                 using (StreamReader reader = new StreamReader(stream))
                 using (PowerShell PowerShellInstance = PowerShell.Create())
                 {
@@ -84,11 +84,11 @@ namespace DesktopApp.Install.CA.Common.Providers
         {
             // This blocks the calling thread for one second, since Thread.Sleep is not awaited.
             Thread.Sleep(TimeSpan.FromSeconds(1));
-            Assembly ass = Assembly.GetExecutingAssembly();
+            Assembly assembly = Assembly.GetExecutingAssembly();
             string resource = AccountProviderConstants.ScriptsPath + AccountProviderConstants.FindUserScript;
             var usersResult = new ObservableCollection<UserInfoStruct>();
             int index = 0;
-            using (Stream stream = ass.GetManifestResourceStream(resource))
+            using (Stream stream = assembly.GetManifestResourceStream(resource))
             using (StreamReader reader = new StreamReader(stream))
             using (PowerShell PowerShellInstance = PowerShell.Create())
             {

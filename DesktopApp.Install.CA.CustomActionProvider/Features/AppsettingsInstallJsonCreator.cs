@@ -67,12 +67,12 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
 
                 // Every type except Client gets the service file, so Typical writes all
                 // three files.
-                if (typeOfInstallation.ToString() != TypeOfInstallationEnum.Client.ToString())
+                if (typeOfInstallation != TypeOfInstallationEnum.Client)
                 {
                     File.WriteAllText(appdir + InstalationCheckConstants.DatariosServiceAppsettingInstallJsonPath, JsonConvert.SerializeObject(structForFileCreation), Encoding.UTF8);
                 }
 
-                if (typeOfInstallation.ToString() != TypeOfInstallationEnum.Server.ToString())
+                if (typeOfInstallation != TypeOfInstallationEnum.Server)
                 {
                     File.WriteAllText(appdir + InstalationCheckConstants.DatariosClientAppsettingInstallJsonPath, JsonConvert.SerializeObject(structForFileCreation), Encoding.UTF8);
                     File.WriteAllText(appdir + InstalationCheckConstants.DatariosNotificationAppsettingInstallJsonPath, JsonConvert.SerializeObject(structForFileCreation), Encoding.UTF8);
@@ -80,7 +80,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
 
                 // The folders of the components that the type leaves out are removed with whatever
                 // files they still hold.
-                if (typeOfInstallation.ToString() == TypeOfInstallationEnum.Server.ToString())
+                if (typeOfInstallation == TypeOfInstallationEnum.Server)
                 {
                     if (Directory.Exists(appdir + InstalationCheckConstants.DatariosClientExe))
                         Directory.Delete(appdir + InstalationCheckConstants.DatariosClientExe, true);
@@ -89,7 +89,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
                         Directory.Delete(appdir + InstalationCheckConstants.DatariosNotificationExe, true);
                 }
 
-                if (typeOfInstallation.ToString() == TypeOfInstallationEnum.Client.ToString() && Directory.Exists(appdir + InstalationCheckConstants.DatariosServiceExe))
+                if (typeOfInstallation == TypeOfInstallationEnum.Client && Directory.Exists(appdir + InstalationCheckConstants.DatariosServiceExe))
                 {
                     Directory.Delete(appdir + InstalationCheckConstants.DatariosServiceExe, true);
                 }

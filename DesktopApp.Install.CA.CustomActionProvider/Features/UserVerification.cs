@@ -51,7 +51,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
         {
             // If the property is anything other than exactly "true", automatic validation is
             // switched off.
-            if (!session[CustomActionsConstants.SessionAutomaticlyValidated].ToString().Equals("true"))
+            if (!session[CustomActionsConstants.SessionAutomaticlyValidated].Equals("true"))
             {
                 automaticlyValidated = false;
             }
@@ -126,7 +126,7 @@ namespace DesktopApp.Install.CA.CustomActionProvider.Features
 
                 vm.Account = account;
                 // CustomValidation is passed the automatic flag here, and the result is inverted
-                // back at line 632.
+                // back once the dialog is closed.
                 vm.CustomValidation = automaticlyValidated;
 
                 _ = view.ShowDialog();
