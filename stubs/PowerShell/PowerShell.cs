@@ -59,6 +59,9 @@ namespace System.Management.Automation
                 RedirectStandardError = true,
                 StandardOutputEncoding = Encoding.UTF8
             };
+            // More CPUs than any machine has turn off the runtime's startup JIT profile, which pwsh
+            // would read and rewrite at every start: two runs at once can corrupt it for good.
+            start.EnvironmentVariables["DOTNET_MultiCoreJitMinNumCpus"] = "9999";
             var script = new StringBuilder();
             var valueIndex = 0;
             foreach (var command in commands)
